@@ -1,0 +1,7 @@
+namespace game
+{
+    public class NestUnit : BunkerUnit
+    {
+        public NestUnit() : base() { }
+    }
+}
