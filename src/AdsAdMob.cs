@@ -28,7 +28,7 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
     {
         if(!manager.zoneIdDictByAdsPlatform.ContainsKey(this.Name))
         {
-            Debug.LogWarning("adcolony zoneid not exist!!");
+            Debug.LogWarning("admob zoneid not exist!!");
             return null;
         }
 

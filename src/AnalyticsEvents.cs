@@ -92,7 +92,7 @@ public static class AnalyticsEvents
         Analytics.CustomEvent(_MainMenu, data);
     }
 
-    public static void PurchaseCard(Card card)
+    public static void PurchaseCard(MiniCombatProtocol.Card card)
     {
         var data = new Dictionary<string, object>()
         {

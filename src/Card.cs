@@ -299,7 +299,7 @@ public class Card : MonoBehaviour
 				var invent = MemoryStorage.GetInventory ();
 
 				if (invent.ContainsKey ((int)_props._uid) ||
-					MemoryStorage.SubscriptionTimeSpan.TotalSeconds > 0)
+					MemoryStorage.IsSubscription)
 				{
 					OnViewButtonClicked ();
 				}

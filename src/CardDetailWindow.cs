@@ -175,11 +175,11 @@ public class CardDetailWindow : MonoBehaviour {
         {
             _objectUseButton.SetActive(false);
         }
-        else if (MemoryStorage.SubscriptionTimeSpan.TotalSeconds > 0.0f)
+        else if (MemoryStorage.IsSubscription)
         {
             _objectUseButton.SetActive(true);
         }
-        else if (dicInventory.ContainsKey(_props._uid))
+        else if (dicInventory.ContainsKey((int)_props._uid))
         {
             _objectUseButton.SetActive(true);
         }
@@ -210,7 +210,7 @@ public class CardDetailWindow : MonoBehaviour {
         // Notifications for other cards are ignored; only a matching uid reloads props at the new
         // level.
         int uid = (int)notification.userInfo["id"];
-        if(uid != _props._uid)
+        if(uid != (int)_props._uid)
         {
             return;
         }

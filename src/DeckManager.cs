@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 
-using Stores;
 using UnityEngine.Purchasing;
 using UnityEngine.Events;
 
@@ -342,6 +341,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 			UpdateBattleDeck ();
 			ResetCollectionDeck ();
 			UpdateCollectionDeck ();
+			SaveDeck ();
 		}
 	}
 
@@ -365,10 +365,11 @@ public class DeckManager : SceneSingleton<DeckManager>
 			//
 			if (_deck.Count < MiniCombatServer.CommonData.ConstValues.DeckCount)
 			{
-				_deck.Add (_willChangeCard.Props._uid, _willChangeCard.Props._level);
+				MemoryStorage.GetCurrentDeck ().Add ((int)_willChangeCard.Props._uid);
 
 				UpdateBattleDeck ();
 				UpdateCollectionDeck ();
+				SaveDeck ();
 			}
 			else
 			{
@@ -408,5 +409,16 @@ public class DeckManager : SceneSingleton<DeckManager>
 
 		ResetCollectionDeck ();
 		UpdateCollectionDeck ();
+		SaveDeck ();
+	}
+
+	// Both decks and the chosen nation go to the server, so the next sign-in and the match use them.
+	void	SaveDeck()
+	{
+		MiniCombatProtocol.SaveDeckReq req = new MiniCombatProtocol.SaveDeckReq ();
+		req.Nation = MemoryStorage.Nation;
+		req.DeckUSA = MemoryStorage.GetDeckUSA ();
+		req.DeckDEU = MemoryStorage.GetDeckDEU ();
+		Zallelor.PacketlHandler.Instance.Send (req);
 	}
 }

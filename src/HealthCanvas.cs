@@ -140,7 +140,7 @@ public class HealthCanvas : MonoBehaviour
 		_healthBarBGImage.enabled = false;
 	}
 	
-	public void Hit( int hp, int curHp, int damage, bool critical )
+	public void Hit( int hp, int curHp, int damage, bool critical = false )
 	{
 		_healthBarImage.fillAmount = GetHealthNormalized( hp, curHp );
 		_hitTime = Time.time;

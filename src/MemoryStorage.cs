@@ -139,7 +139,7 @@ public static class MemoryStorage
     /// <summary>
     /// Only USA and DEU have inventories and decks; any other nation throws.
     /// </summary>
-    public static Dictionary<int, Card> GetInventory()
+    public static Dictionary<int, MiniCombatProtocol.Card> GetInventory()
     {
         switch (data.Nation)
         {

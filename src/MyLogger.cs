@@ -4,6 +4,16 @@ using System.Collections.Generic;
 using UnityEngine;
 using game;
 
+internal interface MyLogger
+{
+    void Write(string s);
+    /// <summary>
+    /// A call with only a string picks Write(string s), not this params overload.
+    /// </summary>
+    void Write(string format, params object[] args);
+    void Close();
+}
+
 static class MyLoggerUtil
 {
 	public static string GetFullPath(string filename)

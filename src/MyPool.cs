@@ -59,7 +59,7 @@ public class MyPool : MonoBehaviour
     if (!_pool.TryGetValue(instanceId, out list)) {
       list = new List<GameObject>();
       _pool.Add(instanceId, list);
-      _debugName.Add(org.name, org.GetInstanceID());
+      _debugName[org.name] = org.GetInstanceID();
     }
 
     // An entry counts as free when it is inactive in the hierarchy, so one under an inactive

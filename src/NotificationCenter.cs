@@ -72,7 +72,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter> {
 	/// A non-empty message keys the registration and the sender is stored but not checked during
 	/// dispatch. The sender key is used only when the message is empty.
 	/// </summary>
-	public void AddObserver(Observer observer, string message, GameObject sender) {
+	public void AddObserver(Observer observer, string message, GameObject sender = null) {
 		Observing observing = null;
 		List<Observing> observings = null;
 		if(!string.IsNullOrEmpty(message)) {
@@ -221,7 +221,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter> {
 		this.delayings.Add(new Delaying(notification, awakeTime));
 	}
 
-	public void PostNotification(string message, System.Collections.IDictionary userInfo, float delay) {
+	public void PostNotification(string message, System.Collections.IDictionary userInfo, float delay = 0f) {
 		Notification notification = Pool<Notification>.Instantiate();
 		notification.message = message;
 		notification.userInfo = userInfo;

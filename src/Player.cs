@@ -350,7 +350,7 @@ public class Player: MonoBehaviour {
         var cam = Camera.main;
         var ray = cam.ScreenPointToRay(mousePosition);
         RaycastHit hit;
-        if (!Physics.Raycast(ray, out hit, Mathf.Infinity, _terrainLayerMask)) {
+        if (!UnityEngine.Physics.Raycast(ray, out hit, Mathf.Infinity, _terrainLayerMask)) {
             pos = Vector3.zero;
             return false;
         }

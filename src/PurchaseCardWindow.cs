@@ -128,7 +128,7 @@ public class PurchaseCardWindow : MonoBehaviour
             _spriteFlag.spriteName = string.Empty;
         }
 
-        Dictionary<int, Card> cacheGameObject = MemoryStorage.GetInventory();
+        var cacheGameObject = MemoryStorage.GetInventory();
         int ownedCount = 0;
         int currentLevel = 1;
         // Owning the card counts as a single copy at level 1, whatever the inventory entry holds.

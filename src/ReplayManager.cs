@@ -15,6 +15,7 @@ public static class ReplayManager
     private static MyLogger _inputLogger;
     private static MyLogger _frameLogger;
     private static int _replayNo;
+    private static string _recordedTime;
 
 	public static bool Init()
 	{
@@ -128,7 +129,9 @@ public static class ReplayManager
 	{
 		// The last line is a 14-digit timestamp followed by a single winner digit.
 		// GetReplaySummaryList reads it back from a fixed distance from the end of the file.
-		_inputLogger.Write("{0}{1}", System.DateTime.Now.ToString("yyyyMMddHHmmss"), (int)winSide);
+		// A replay writes the recording's time, so that only the winner can differ from it.
+		string time = (MatchInfo._gameMode == GAME_MODE.REPLAY) ? _recordedTime : System.DateTime.Now.ToString("yyyyMMddHHmmss");
+		_inputLogger.Write("{0}{1}", time, (int)winSide);
 	}
 
 	public static void LogFrame()
@@ -159,6 +162,9 @@ public static class ReplayManager
             Debug.LogError("invalid line counts:" + lines.Length);
             return false;
         }
+
+        string lastLine = lines[lines.Length - 1];
+        _recordedTime = lastLine.Substring(0, System.Math.Min(14, lastLine.Length));
 
         // first line
 	    string versionString = lines[0];

@@ -4,7 +4,7 @@ using Zallelor;
 using UnityEngine;
 using MiniCombatProtocol;
 
-public class ShopGemHandler : SceneSingleton<ShopCardHandler>
+public class ShopGemHandler : SceneSingleton<ShopGemHandler>
 {
     public List<ShopGemItem> gemItemList;
 

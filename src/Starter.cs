@@ -1,5 +1,5 @@
 using MiniCombatProtocol;
-using MiniCombatServer;
+using CommonData = MiniCombatServer.CommonData;
 using Zallelor;
 using System.Collections;
 using System.IO;
@@ -142,7 +142,7 @@ public class Starter : MonoBehaviour
         }
 
         LoginReq req = new LoginReq();
-        req.Guid = File.ReadAllText(datafile);
+        req.Guid = File.ReadAllText(datafile).Trim();
         req.Version = Application.version;
 
 #if UNITY_AMAZON

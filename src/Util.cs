@@ -5,7 +5,7 @@ using UnityEngine;
 using Random = System.Random;
 using System;
 
-public class Util {
+public static class Util {
 	public const int D450 = 45000;
 	
 	private static Random _sysRand = new Random();
@@ -36,13 +36,13 @@ public class Util {
 		return rhs;
 	}
 	
-	public static Quaternion ToQuaternion(int rotation) {
+	public static Quaternion ToQuaternion(this int rotation) {
 		// Game rotation is hundredths of a degree, counter-clockwise from +x. 450° minus it gives
 		// Unity yaw; for example, 9000 becomes 360°, facing +z.
 		return Quaternion.Euler(0f, Convert.ToSingle(D450 - rotation) / 100f, 0f);
 	}
 
-	public static Vector3 ToVector3(Vector vec, float y = 0f) {
+	public static Vector3 ToVector3(this Vector vec, float y = 0f) {
 		// Game units are hundredths and game y maps to Unity z; for example, (150, -20) becomes
 		// (1.5, y, -0.2).
 		return new Vector3(Convert.ToSingle(vec._x) / 100f, y, Convert.ToSingle(vec._y) / 100f);
@@ -53,7 +53,7 @@ public class Util {
 		return new Vector(Convert.ToInt32(vec.x * 100f), Convert.ToInt32(vec.z * 100f));
 	}
 	
-	public static float ToFloat(int rhs) {
+	public static float ToFloat(this int rhs) {
 		return Convert.ToSingle(rhs) / 100f;
 	}
 	
@@ -72,7 +72,7 @@ public class Util {
 		return _deaths[Rand.Next(5)];
 	}
 	
-	public static void LookCamera(Transform transform) {
+	public static void LookCamera(this Transform transform) {
 		// Points the transform the same way the camera faces, not toward the camera, so the UI
 		// stays parallel to the screen.
 		Quaternion cameraRotation = Camera.main.transform.rotation;

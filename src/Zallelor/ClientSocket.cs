@@ -29,7 +29,7 @@ namespace Zallelor
             client = new Session(this);
 			// This resolves the host and takes the first address. GetHostAddresses on an IP
 			// literal returns that address itself.
-			IPAddress[] ipHostInfo = System.Net.Dns.GetHostAddresses("203.0.113.10");
+			IPAddress[] ipHostInfo = System.Net.Dns.GetHostAddresses(System.Environment.GetEnvironmentVariable("GAME_SERVER_HOST") ?? "203.0.113.10");
 			IPAddress ipAddress = ipHostInfo[0];
 
             // This returns false after OnError if the connect throws.
@@ -68,21 +68,23 @@ namespace Zallelor
             UnityEngine.Debug.Log("OnDisconnected: " + session.RemoteEndPoint);
             // The game loop treats this queued InternalMsg as the disconnect signal.
             MiniCombatProtocol.InternalMsg packet = new MiniCombatProtocol.InternalMsg();
-            queue.Enqueue(packet);
+            lock (queue) queue.Enqueue(packet);
         }
 
         public void OnDispatch(Session session, IPacket packet)
         {
             UnityEngine.Debug.Log("OnDispatch: " + packet.CmdString);
-            queue.Enqueue(packet);
+            lock (queue) queue.Enqueue(packet);
         }
 
         public IPacket Dequeue()
         {
+			lock (queue) {
 			if (0 == queue.Count) {
 				return null;
 			}
             return queue.Dequeue();
+			}
         }
 
         public void OnError(Session session, System.Exception e)

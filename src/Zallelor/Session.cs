@@ -146,9 +146,9 @@ namespace Zallelor
                     }
                 }
 
-                // Clearing the flag once the queue is empty lets the next Send start a new
-                // SendAsync directly.
-                if (0 == memQueue.Count)
+                // Clearing the flag once the queue is empty and no send is in flight lets the next
+                // Send start a new SendAsync directly.
+                else if (0 == memQueue.Count)
                 {
                     sending = false;
                 }
@@ -200,11 +200,8 @@ namespace Zallelor
                     return;
                 }
 
-                if (Header.Size >= receiveArgs.Offset)
-                {
-                    header.payload = BitConverter.ToUInt32(receiveArgs.Buffer, 0);
-                    header.command = BitConverter.ToUInt32(receiveArgs.Buffer, 4);
-                }
+                header.payload = BitConverter.ToUInt32(receiveArgs.Buffer, 0);
+                header.command = BitConverter.ToUInt32(receiveArgs.Buffer, 4);
 
                 // body can never fit into the receive buffer
                 if (header.payload > ReceiveBufferSize - Header.Size)
@@ -246,8 +243,9 @@ namespace Zallelor
                     handler.OnDispatch(this, packet);
                 }
 
-                // packet ok
+                // packet ok: the bytes after it move to the front, where the next frame is read
                 BytesAvaiable -= (int)header.payload + Header.Size;
+                Buffer.BlockCopy(receiveArgs.Buffer, Header.Size + (int)header.payload, receiveArgs.Buffer, 0, BytesAvaiable);
             }
         }
 

@@ -55,6 +55,7 @@ namespace game
             // into an empty world.
             d2.Grid.Clear();
             d2.Physics.Clear();
+            Fog.Init();
 
             // Receiver lists are rebuilt on every Init, so receivers from a previous match are
             // dropped and missions must call AddReceiver again after this.

@@ -26,7 +26,7 @@ namespace game
             base.Init(id, pos, side, props, view);
             _currentSpeed = _props._speed;
             // Non-regular types look 200 units ahead for obstacles instead of 110.
-            _frontRange = (props._type == Type.REGULAR) ? 110 : 200;
+            _frontRange = (props._type == UNIT_TYPE.H) ? 110 : 200;
 
             // Order matters: the end line goes on top of enemy HQ, so units first head to the end
             // line and then turn toward the HQ.

@@ -49,8 +49,8 @@ namespace game
         {
             s_list.Clear();
             // Levels above 10 show the level-10 stats.
-            level = Math.Min(level, DIV_HP_DMG);
-            nextLevel = Math.Min(nextLevel, DIV_HP_DMG);
+            level = System.Math.Min(level, DIV_HP_DMG);
+            nextLevel = System.Math.Min(nextLevel, DIV_HP_DMG);
             Props cur = Stat.Get(uid, level);
             Props next = Stat.Get(uid, nextLevel);
 

@@ -44,5 +44,10 @@ namespace MiniCombatServer.CommonData
 
 			return null;
 		}
+
+		/// <summary>
+		/// The product ids, which the store registers.
+		/// </summary>
+		public static IEnumerable<string>	Ids	{ get { return table.Keys; } }
 	}
 }

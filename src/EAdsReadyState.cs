@@ -1,0 +1,8 @@
+/// <summary>
+/// Whether a requested ad has loaded.
+/// </summary>
+public enum EAdsReadyState
+{
+    Ready,
+    NotReady,
+}

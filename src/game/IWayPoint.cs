@@ -1,0 +1,8 @@
+namespace game
+{
+    public interface IWayPoint
+    {
+        int GetForwardRotation(BaseUnit unit);
+        bool CheckArrived(BaseUnit unit);
+    }
+}

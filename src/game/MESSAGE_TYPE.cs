@@ -1,0 +1,7 @@
+namespace game
+{
+    public enum MESSAGE_TYPE
+    {
+        ON_DIE, ON_SCORE, END_MATCH
+    }
+}
