@@ -176,7 +176,7 @@ public class LobbyTests
         var detail = Lobby.Find<CardDetailWindow>();
         Assert.Equal(card._labelName.text, detail._labelName.text);
         Assert.False(detail._objectUseButton.activeSelf);
-        Assert.NotEmpty(detail._grid.GetComponentsInChildren<StatItem>());
+        Assert.NotEmpty(detail._grid.GetComponentsInChildren<StatItem>(false));
 
         LobbyHandler.Instance.OnOptionButtonClicked();
         EngineLoop.Frames(1);

@@ -125,7 +125,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>
         Assert.Equal(GAME_MODE.PVP_AI, MatchInfo._gameMode);
         Assert.Equal(PLAYER_MODE.AI, MatchInfo.Opponent._playerMode);
 
-        Play.Until(() => Play.Active("/UICanvas/EndPopup"), 12000, 0);
+        Play.Until(() => Mission.GameOver);
         Play.Until(() => Play.Active("/UICanvas/EndPopup"), 1000, 10);
         int delta = MemoryStorage.Elo - elo;
         Assert.Equal((delta >= 0 ? "+" : "") + delta, Play.Text("/UICanvas/EndPopup/Trophy"));
@@ -211,7 +211,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>
         var hqs = d2.Physics._units.Cast<BaseUnit>().Where(u => u.Uid == UID.Headquarter).ToList();
         BaseUnit up = hqs.Single(u => u.Side == SIDE.UP), down = hqs.Single(u => u.Side == SIDE.DOWN);
         var damage = new Damage(down);
-        while (up.State != BaseUnit.STATE.DEAD) up.Hit(damage);
+        for (int i = 0; i < 100000 && up.State != BaseUnit.STATE.DEAD; i++) up.Hit(damage);
         Play.Until(() => Play.Active("/UICanvas/EndPopup"), 200);
         Assert.Equal(1, MatchInfo.Me._score);
         Assert.Equal(0, MatchInfo.Opponent._score);

@@ -12,7 +12,7 @@ public class ShopTests
 {
     static bool Toast(string key)
     {
-        return EngineLoop.Find("UI Root/UICamera").GetComponentsInChildren<UILabel>().Any(label => label.text == Localization.Get(key));
+        return EngineLoop.Find("UI Root/UICamera").GetComponentsInChildren<UILabel>(false).Any(label => label.text == Localization.Get(key));
     }
 
     [Fact]

@@ -8,6 +8,7 @@ using Xunit;
 
 // Battle simulation rules: d2 geometry and queries, damage, unit states, waypoints, siege scoring
 // and determinism. Runs on the real balance.bytes and map.bytes.
+[Collection("game")]
 public class SimulationTests
 {
     // A view that only records what the simulation tells it.

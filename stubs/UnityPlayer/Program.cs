@@ -1,7 +1,7 @@
 // Stands in for the Unity player: loads the first scene, then runs frames and input only on typed commands.
 //
 // Commands (one a line; a PATH or TEXT with spaces may be put in double quotes; '#' starts a comment line):
-//   frames N                 run N frames (0.02 s of game time each)
+//   frames N                 run N frames (0.02 s of game time each, paced to the clock)
 //   seconds S                run frames for S seconds of game time
 //   call PATH METHOD [ARG]   SendMessage(METHOD, ARG) to the object at PATH, as a button wired to it would
 //   set PATH TEXT            type TEXT into the Text or UILabel at PATH
@@ -39,8 +39,8 @@ static class Program
         var inv = CultureInfo.InvariantCulture;
         switch (args[0])
         {
-            case "frames" when args.Count == 2: EngineLoop.Frames(int.Parse(args[1], inv)); break;
-            case "seconds" when args.Count == 2: EngineLoop.Seconds(float.Parse(args[1], inv)); break;
+            case "frames" when args.Count == 2: Frames(int.Parse(args[1], inv)); break;
+            case "seconds" when args.Count == 2: Frames((int)Math.Ceiling(float.Parse(args[1], inv) / EngineLoop.FrameStep - 1e-4)); break;
             case "call" when args.Count == 3 || args.Count == 4: EngineLoop.Call(args[1], args[2], args.Count == 4 ? args[3] : null); break;
             case "set" when args.Count >= 2: EngineLoop.Set(args[1], rest[1]); break;
             case "mouse" when args.Count == 4: EngineLoop.Mouse(args[1], float.Parse(args[2], inv), float.Parse(args[3], inv)); break;
@@ -50,6 +50,18 @@ static class Program
             default: Console.Out.WriteLine("error: unknown command: " + line.Trim()); break;
         }
         return true;
+    }
+
+    // Frames run at the pace of game time, as on a device, so that the servers' answers arrive in step.
+    static void Frames(int n)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        for (int i = 1; i <= n; i++)
+        {
+            EngineLoop.Frame();
+            int ahead = (int)(i * EngineLoop.FrameStep * 1000 - clock.ElapsedMilliseconds);
+            if (ahead > 0) System.Threading.Thread.Sleep(ahead);
+        }
     }
 
     // Splits on spaces, keeping "quoted parts" whole; rest[i] is the unsplit text after word i.

@@ -18,9 +18,10 @@ public static class Scenes
                 break;
             case "Main":
                 Camera();
+                MainScene.Build();
                 break;
             case "Game01":
-                Camera();
+                Game01Scene.Build();
                 break;
             default:
                 Debug.LogError("Scene '" + name + "' couldn't be loaded: it is not in the build.");

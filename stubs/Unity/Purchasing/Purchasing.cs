@@ -78,10 +78,9 @@ namespace UnityEngine.Purchasing
     public static class UnityPurchasing
     {
         static readonly List<string> paid = new List<string>();
-        static int transactions;
         static UnityPurchasing() { EngineLoop.ResetHooks += () => { paid.Clear(); }; }
 
-        // Test hook: the next purchase of this product is paid.
+        // Test hook: the next purchase of this product is paid (no run can mark it otherwise).
         public static void MarkPaid(string productId) { paid.Add(productId); }
 
         public static void Initialize(IStoreListener listener, ConfigurationBuilder builder)
@@ -102,7 +101,9 @@ namespace UnityEngine.Purchasing
             {
                 if (product == null || !products.list.Contains(product)) { listener.OnPurchaseFailed(product, PurchaseFailureReason.ProductUnavailable); return; }
                 if (!paid.Remove(product.definition.id)) { listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined); return; }
-                product.transactionID = "standin-" + (++transactions);
+                // The receipt the store would hold: a paid transaction id, kept where the game server's stand-in checks it.
+                product.transactionID = Guid.NewGuid().ToString("N");
+                System.IO.File.AppendAllText(Environment.GetEnvironmentVariable("IAP_RECEIPTS") ?? "receipts.txt", product.transactionID + "\n");
                 listener.ProcessPurchase(new PurchaseEventArgs(product));
             }
         }
