@@ -22,7 +22,7 @@ public static class SoundManager
             return;
         }
 
-        AudioClip clip = Resources.Load("Sounds/" + uid + "_" + type) as AudioClip;
+        AudioClip clip = Resources.Load<AudioClip>("Sounds/" + uid + "_" + type);
         if (source != null)
         {
             source.clip = clip;

@@ -37,6 +37,7 @@ public class Starter : MonoBehaviour
             ProtocolFactory.Register<UnitRefreshAck>();
             ProtocolFactory.Register<UnitRefreshByGoldAck>();
             ProtocolFactory.Register<GoldByAdvertisementAck>();
+            ProtocolFactory.Register<SaveDeckAck>();
             FlagManager.IsFirst = false;
             AnalyticsEvents.StartScene(StartScene.CleanStart);
         }

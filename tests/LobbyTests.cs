@@ -1,98 +1,26 @@
 using System;
 using System.Collections.Generic;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using game;
 using MiniCombatProtocol;
 using UnityEngine;
 using Xunit;
-using Zallelor;
 using Object = UnityEngine.Object;
 
-// Signs a player in through the Start scene into the lobby against the server stand-in, and runs frames
-// while the server answers.
-static class Lobby
-{
-    static Process _server;
-    static readonly List<string> _log = new List<string>();
-    static readonly string _root = Path.Combine(Path.GetTempPath(), "lobbytests-" + Guid.NewGuid().ToString("N"));
-
-    static void StartServer()
-    {
-        if (_server != null)
-            return;
-        Directory.CreateDirectory(_root);
-        Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
-        Environment.SetEnvironmentVariable("GAME_SERVER_DATA", Path.Combine(_root, "players.txt"));
-        Environment.SetEnvironmentVariable("IAP_RECEIPTS", Path.Combine(_root, "receipts.txt"));
-        _server = Process.Start(new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\"") { UseShellExecute = false, RedirectStandardOutput = true });
-        _server.OutputDataReceived += (s, e) => { };
-        _server.BeginOutputReadLine();
-        AppDomain.CurrentDomain.ProcessExit += (s, e) => _server.Kill();
-        Thread.Sleep(1000);
-    }
-
-    // A new player unless the folder of an earlier one is given; returns the player's data folder.
-    public static string SignIn(string dataPath = null)
-    {
-        StartServer();
-        dataPath = dataPath ?? Path.Combine(_root, Guid.NewGuid().ToString("N"));
-        Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dataPath);
-        EngineLoop.Reset();
-        while (PacketlHandler.Instance.Dequeue() != null) { }
-        lock (_log) _log.Clear();
-        Application.logMessageReceivedThreaded += (message, stack, type) => { lock (_log) _log.Add(message); };
-        EngineLoop.SceneBuilder = Scenes.Build;
-        EngineLoop.Start("Start");
-        Until(() => Count("OnSaveDeckAck") == 1);
-        return dataPath;
-    }
-
-    public static int Count(string text)
-    {
-        lock (_log) return _log.Count(line => line.StartsWith(text));
-    }
-
-    public static void Until(Func<bool> done)
-    {
-        var end = DateTime.UtcNow.AddSeconds(15);
-        while (!done())
-        {
-            Assert.True(DateTime.UtcNow < end, "timed out");
-            EngineLoop.Frame();
-            Thread.Sleep(5);
-        }
-    }
-
-    // Frames for a span of real time, for a reply that must not come.
-    public static void Wait(double seconds)
-    {
-        var end = DateTime.UtcNow.AddSeconds(seconds);
-        Until(() => DateTime.UtcNow >= end);
-    }
-
-    public static T Find<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
-    }
-}
-
-[Collection("Engine")]
 public class LobbyTests
 {
     [Fact]
     public void DeckSwapIsKeptAfterANewSignIn()
     {
-        string player = Lobby.SignIn();
+        string player = Harness.SignIn();
         var deck = DeckManager.Instance;
         Card owned = deck._listCollectionDeckCard.First(c => !c._dimmed.activeSelf);
         UID chosen = owned.Props._uid, replaced = deck._listBattleDeckCard[0].Props._uid;
 
         owned.OnClick();
         EngineLoop.Frames(2);
-        var detail = Lobby.Find<CardDetailWindow>();
+        var detail = Harness.Find<CardDetailWindow>();
         Assert.True(detail._objectUseButton.activeSelf);
         detail.OnUseCard();
         EngineLoop.Frames(2);
@@ -106,9 +34,9 @@ public class LobbyTests
         deck._listBattleDeckCard[0].OnClick();
         EngineLoop.Frames(2);
         Assert.Equal(chosen, deck._listBattleDeckCard[0].Props._uid);
-        Lobby.Until(() => Lobby.Count("OnSaveDeckAck: True") == 2);
+        Harness.Until(() => Harness.Count("OnSaveDeckAck: True") == 2);
 
-        Lobby.SignIn(player);
+        Harness.SignIn(player);
         Assert.Equal((int)chosen, MemoryStorage.GetCurrentDeck()[0]);
         Assert.DoesNotContain((int)replaced, MemoryStorage.GetCurrentDeck());
         Assert.Equal(chosen, DeckManager.Instance._listBattleDeckCard[0].Props._uid);
@@ -118,9 +46,9 @@ public class LobbyTests
     {
         LobbyHandler.Instance.OnOptionButtonClicked();
         EngineLoop.Frames(2);
-        Lobby.Find<OptionWindow>().OnChangeNameButtonClicked();
+        Harness.Find<OptionWindow>().OnChangeNameButtonClicked();
         EngineLoop.Frames(1);
-        var window = Lobby.Find<ChangeNameWindow>();
+        var window = Harness.Find<ChangeNameWindow>();
         window.labelNameEdit.text = name;
         window.OnConfirmButtonClicked();
         return window;
@@ -130,17 +58,17 @@ public class LobbyTests
     public void NameChangeIsAcceptedThenRefusedWhenTaken()
     {
         string name = "P" + Guid.NewGuid().ToString("N").Substring(0, 8);
-        Lobby.SignIn();
+        Harness.SignIn();
         var window = OpenChangeName(name);
         window.OnConfirmButtonClicked();
-        Lobby.Until(() => window == null);
-        Assert.Equal(1, Lobby.Count("New Name is"));
+        Harness.Until(() => window == null);
+        Assert.Equal(1, Harness.Count("New Name is"));
         Assert.Equal(name, MemoryStorage.Name);
-        Assert.False(Lobby.Find<OptionWindow>().changeNameButton.activeSelf);
+        Assert.False(Harness.Find<OptionWindow>().changeNameButton.activeSelf);
 
-        Lobby.SignIn();
+        Harness.SignIn();
         window = OpenChangeName(name);
-        Lobby.Until(() => !FlagManager.IsWaitingNameAck);
+        Harness.Until(() => !FlagManager.IsWaitingNameAck);
         EngineLoop.Frames(2);
         Assert.True(window != null);
         Assert.NotEqual("", window.labelMessage.text);
@@ -155,7 +83,7 @@ public class LobbyTests
     [Fact]
     public void MenusAndWindowsOpenOnTheirButtonsAndMessages()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         EngineLoop.Call("Toolbar/SHOP", "On_ToolbarButtonClicked", null);
         EngineLoop.Seconds(0.5f);
         Assert.Equal(ToolbarItemButton.E_TOOLBAR_MENU.SHOP, MemoryStorage.LastLobbyScreen);
@@ -166,48 +94,52 @@ public class LobbyTests
         EngineLoop.Key("Escape");
         EngineLoop.Frames(1);
         Assert.Single(Object.FindObjectsOfType<ExitWindow>());
-        Lobby.Find<ExitWindow>().OnCloseButton();
+        Harness.Find<ExitWindow>().OnCloseButton();
         EngineLoop.Frames(1);
-        Assert.Null(Lobby.Find<ExitWindow>());
+        Assert.Null(Harness.Find<ExitWindow>());
 
         var card = DeckManager.Instance._listBattleDeckCard[0];
         card.OnViewButtonClicked();
         EngineLoop.Frames(1);
-        var detail = Lobby.Find<CardDetailWindow>();
+        var detail = Harness.Find<CardDetailWindow>();
         Assert.Equal(card._labelName.text, detail._labelName.text);
         Assert.False(detail._objectUseButton.activeSelf);
         Assert.NotEmpty(detail._grid.GetComponentsInChildren<StatItem>(false));
 
         LobbyHandler.Instance.OnOptionButtonClicked();
         EngineLoop.Frames(1);
-        var option = Lobby.Find<OptionWindow>();
+        var option = Harness.Find<OptionWindow>();
         Assert.StartsWith("GUID: ", option.guidLabel.text);
         option.OnBgmButtonClicked();
         Assert.Equal(0, PlayerPrefs.GetInt("OPTION_BGM", 1));
 
         NotificationCenter.Instance.SendNotification(Message.Change_Name_Button_Clicked);
-        Assert.NotNull(Lobby.Find<ChangeNameWindow>());
+        Assert.NotNull(Harness.Find<ChangeNameWindow>());
+
+        EngineLoop.Call("Shop/Chest_Bronze", "On_ShopChestItemButtonClicked", null);
+        EngineLoop.Frames(1);
+        Assert.Equal(MiniCombatServer.CommonData.CrateInfoTable.Get(CrateId.Bronze).Gold.ToString(), Harness.Find<PurchaseChestWindow>()._labelCoinValue.text);
     }
 
     [Fact]
     public void BattleButtonStartsTheServerMatchOnce()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         LobbyHandler.Instance.OnBattleButtonClicked();
         LobbyHandler.Instance.OnBattleButtonClicked();
-        Lobby.Until(() => EngineLoop.SceneName == "Game01");
+        Harness.Until(() => EngineLoop.SceneName == "Game01");
         Assert.Equal(GAME_MODE.PVP_AI, MatchInfo._gameMode);
         Assert.Equal(PLAYER_MODE.INPUT, MatchInfo.Me._playerMode);
         Assert.Equal(MemoryStorage.DbId, MatchInfo.Me._dbid);
         Assert.Equal(PLAYER_MODE.AI, MatchInfo.Opponent._playerMode);
         Assert.Equal(Deck.DECK_SIZE, MatchInfo.Opponent._deck.Count);
-        Assert.Equal(1, Lobby.Count("OnDispatch Cmd: MatchAck"));
+        Assert.Equal(1, Harness.Count("OnDispatch Cmd: MatchAck"));
     }
 
     [Fact]
     public void TrainingButtonStartsALocalMatch()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         LobbyHandler.Instance.OnTrainingButtonClicked();
         EngineLoop.Frame();
         Assert.Equal("Game01", EngineLoop.SceneName);

@@ -1,8 +1,6 @@
 using System;
-using System.Diagnostics;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Threading;
 using game;
 using MiniCombatServer.CommonData;
@@ -21,6 +19,7 @@ static class Play
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dir);
         Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
         EngineLoop.Reset();
+        while (PacketlHandler.Instance.Dequeue() != null) { }
         EngineLoop.SceneBuilder = Scenes.Build;
         return dir;
     }
@@ -78,47 +77,14 @@ static class Play
     }
 }
 
-[CollectionDefinition("game", DisableParallelization = true)]
-public class GameCollection { }
-
 // The match scene (Game01): against the server's AI and in training through the lobby, then the rules
 // under them.
-[Collection("game")]
-public class MatchTests : IClassFixture<MatchTests.Server>
+public class MatchTests
 {
-    // The game server stand-in, on the client's port 5000 with a fresh player file.
-    public class Server : IDisposable
-    {
-        readonly Process _process;
-
-        public Server()
-        {
-            var psi = new ProcessStartInfo("dotnet", "\"" + Path.Combine(AppContext.BaseDirectory, "GameServer.dll") + "\"") { UseShellExecute = false, RedirectStandardOutput = true };
-            psi.Environment["GAME_SERVER_DATA"] = Path.Combine(Path.GetTempPath(), "minicombat-players-" + Guid.NewGuid().ToString("N") + ".txt");
-            _process = Process.Start(psi);
-            _process.OutputDataReceived += (s, e) => { };
-            _process.BeginOutputReadLine();
-            for (int i = 0; ; i++)
-            {
-                try { new TcpClient("127.0.0.1", 5000).Close(); break; }
-                catch (SocketException) { if (i > 100) throw; Thread.Sleep(100); }
-            }
-        }
-
-        public void Dispose() { _process.Kill(); }
-    }
-
-    static void SignIn()
-    {
-        Play.Reset();
-        EngineLoop.Start("Start");
-        Play.Until(() => EngineLoop.SceneName == "Main", 2000, 5);
-    }
-
     [Fact]
     public void MatchAgainstTheAI_EndsThroughTheServer()
     {
-        SignIn();
+        Harness.SignIn();
         int elo = MemoryStorage.Elo;
         EngineLoop.Call("/LobbyHandler", "OnBattleButtonClicked", null);
         Play.Until(() => EngineLoop.SceneName == "Game01", 2000, 10);
@@ -140,7 +106,7 @@ public class MatchTests : IClassFixture<MatchTests.Server>
     [Fact]
     public void TrainingMatch_EndsLocally()
     {
-        SignIn();
+        Harness.SignIn();
         int elo = MemoryStorage.Elo;
         EngineLoop.Call("/LobbyHandler", "OnTrainingButtonClicked", null);
         EngineLoop.Frame();

@@ -7,7 +7,6 @@ using Xunit;
 
 // Every match records itself; the replay list reads the recordings; a replay (Game01 in REPLAY mode)
 // is checked against its recording.
-[Collection("game")]
 public class ReplayTests
 {
     // An AI-against-AI training match, recorded into the fresh data folder.

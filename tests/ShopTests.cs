@@ -7,7 +7,6 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using Xunit;
 
-[Collection("Engine")]
 public class ShopTests
 {
     static bool Toast(string key)
@@ -18,12 +17,12 @@ public class ShopTests
     [Fact]
     public void UnitsRotateWhenTheRefreshTimePasses()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         var inventory = MemoryStorage.GetInventory();
         MemoryStorage.UnitRefreshTimeSpan = TimeSpan.FromSeconds(-1);
         EngineLoop.Frame();
         Assert.True(FlagManager.IsWaitingUnitRefreshAck);
-        Lobby.Until(() => !FlagManager.IsWaitingUnitRefreshAck);
+        Harness.Until(() => !FlagManager.IsWaitingUnitRefreshAck);
         Assert.True(MemoryStorage.GetRemainUnitRefreshTime().TotalDays > ConstValues.UnitRefreshDays - 1);
         Assert.NotSame(inventory, MemoryStorage.GetInventory());
         Assert.Equal(MemoryStorage.GetCurrentDeck(), DeckManager.Instance._listBattleDeckCard.Select(c => (int)c.Props._uid));
@@ -32,25 +31,25 @@ public class ShopTests
     [Fact]
     public void UnitsRotateForGoldAndNotWithoutIt()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         int gold = MemoryStorage.Gold;
-        var refresh = Lobby.Find<DeckRefreshButton>();
+        var refresh = Harness.Find<DeckRefreshButton>();
         refresh.OnButtonClicked();
-        Lobby.Until(() => MemoryStorage.Gold == gold - ConstValues.UnitRefreshGold);
+        Harness.Until(() => MemoryStorage.Gold == gold - ConstValues.UnitRefreshGold);
         EngineLoop.Frames(1);
         Assert.Equal(MemoryStorage.GetCurrentDeck(), DeckManager.Instance._listBattleDeckCard.Select(c => (int)c.Props._uid));
 
         MemoryStorage.Gold = ConstValues.UnitRefreshGold - 1;
         refresh.OnButtonClicked();
         Assert.True(Toast("INSUFFICIENT_GOLD"));
-        Lobby.Wait(0.5);
-        Assert.Equal(1, Lobby.Count("OnDispatch Cmd: UnitRefreshByGoldAck"));
+        Harness.Wait(0.5);
+        Assert.Equal(1, Harness.Count("OnDispatch Cmd: UnitRefreshByGoldAck"));
     }
 
     [Fact]
     public void SubscriptionUnlocksEveryUnitAndNeedsTheGold()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         var collection = DeckManager.Instance._listCollectionDeckCard;
         Assert.Contains(collection, card => card._dimmed.activeSelf);
         Assert.Equal(0.125f, AdsBannerManager.Instance.bottomUIAnchor.relativeOffset.y);
@@ -59,27 +58,27 @@ public class ShopTests
 
         EngineLoop.Call("Shop/Subscription_subscription_3", "On_ShopCardItemButtonClicked", null);
         EngineLoop.Frames(1);
-        Lobby.Find<PurchaseGoldWindow>().BuyGoldButton();
-        Lobby.Until(() => MemoryStorage.IsSubscription);
+        Harness.Find<PurchaseGoldWindow>().BuyGoldButton();
+        Harness.Until(() => MemoryStorage.IsSubscription);
         EngineLoop.Frames(2);
         Assert.Equal(gold - item.Gold, MemoryStorage.Gold);
         Assert.True(MemoryStorage.GetSubscriptionTime().TotalDays > item.Days - 1);
         Assert.DoesNotContain(collection, card => card._dimmed.activeSelf);
         Assert.Equal(0.045f, AdsBannerManager.Instance.bottomUIAnchor.relativeOffset.y);
-        Assert.StartsWith(Localization.Get("SUBSCRIPTION_REMAIN_TIME").Split('{')[0], Lobby.Find<ShopRefreshTimer>().TimeLabel.text);
+        Assert.StartsWith(Localization.Get("SUBSCRIPTION_REMAIN_TIME").Split('{')[0], Harness.Find<ShopRefreshTimer>().TimeLabel.text);
 
         MemoryStorage.Gold = item.Gold - 1;
         EngineLoop.Call("Shop/Subscription_subscription_3", "On_ShopCardItemButtonClicked", null);
         EngineLoop.Frames(1);
         Assert.True(Toast("INSUFFICIENT_GOLD"));
-        Assert.Null(Lobby.Find<PurchaseGoldWindow>());
+        Assert.Null(Harness.Find<PurchaseGoldWindow>());
     }
 
     [Fact]
     public void GemPackIsRefusedUnpaidAndGrantedWhenPaid()
     {
-        Lobby.SignIn();
-        Lobby.Until(() => Purchaser.Instance.IsInitialized());
+        Harness.SignIn();
+        Harness.Until(() => Purchaser.Instance.IsInitialized());
         EngineLoop.Frames(1);
         var gem = EngineLoop.Find("Shop/Gem_gold_pack_1").GetComponent<ShopGemItem>();
         var results = new List<string>();
@@ -89,7 +88,7 @@ public class ShopTests
         gem.On_ShopGemItemButtonClicked();
         EngineLoop.Frames(1);
         Assert.Equal(new[] { "PaymentDeclined" }, results);
-        Lobby.Wait(0.3);
+        Harness.Wait(0.3);
         Assert.Equal(gold, MemoryStorage.Gold);
 
         var output = new StringWriter();
@@ -99,7 +98,7 @@ public class ShopTests
         {
             UnityPurchasing.MarkPaid("gold_pack_1");
             gem.On_ShopGemItemButtonClicked();
-            Lobby.Until(() => results.Count == 2);
+            Harness.Until(() => results.Count == 2);
         }
         finally { Console.SetOut(console); }
         Assert.Equal("SUCCESS", results[1]);
@@ -110,14 +109,14 @@ public class ShopTests
     [Fact]
     public void FinishedFreeGoldVideoGivesGoldAndASkippedOneNothing()
     {
-        Lobby.SignIn();
+        Harness.SignIn();
         int gold = MemoryStorage.Gold;
         LobbyHandler.Instance.OnFreeGoldButtonClicked();
-        Lobby.Until(() => MemoryStorage.Gold == gold + ConstValues.AdvertisementGold);
+        Harness.Until(() => MemoryStorage.Gold == gold + ConstValues.AdvertisementGold);
 
         AdsManager.Instance.AdsCallbackhandler(EAdsResult.Skipped);
-        Lobby.Wait(0.5);
+        Harness.Wait(0.5);
         Assert.Equal(gold + ConstValues.AdvertisementGold, MemoryStorage.Gold);
-        Assert.Equal(1, Lobby.Count("OnDispatch Cmd: GoldByAdvertisementAck"));
+        Assert.Equal(1, Harness.Count("OnDispatch Cmd: GoldByAdvertisementAck"));
     }
 }

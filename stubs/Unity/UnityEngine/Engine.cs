@@ -23,7 +23,7 @@ namespace UnityEngine
 
         internal static void Clear()
         {
-            foreach (var go in Objects.ToArray()) go._dead = true;
+            foreach (var go in Objects.ToArray()) { go._dead = true; foreach (var c in go._comps) c._dead = true; }
             Objects.Clear(); Routines.Clear(); Invokes.Clear(); deferred.Clear(); destroys.Clear();
             Building = false; filling.Clear();
         }
