@@ -5,9 +5,10 @@ using game;
 
 /// <summary>
 /// The Game01 scene's driver. On Awake it sets up the match: the simulation with this object as its
-/// view factory, the mission that the lobby set, the game class for MatchInfo._gameMode, the recording (or the
-/// replay's input log), the spawn areas and the camera. It then ticks the game at 25 logic frames a
-/// second, runs the posted game tasks, and serves Player's placement previews and spawn areas.
+/// view factory, the mission that the lobby set, the game class for MatchInfo._gameMode, the
+/// recording (or the replay's input log), the spawn areas and the camera. It then ticks the game at
+/// 25 logic frames a second, runs the posted game tasks, and serves Player's placement previews and
+/// spawn areas.
 /// </summary>
 public class GameManager : MonoBehaviour, IUnitViewFactory
 {

@@ -107,4 +107,31 @@ public class StartTests
         Assert.Equal(2, ArenaInfoTable.GetByElo(1200).Level);
         Assert.Equal(20, ArenaInfoTable.GetByElo(5000).Gold);
     }
+
+    [Fact]
+    public void BalanceRecordsBecomePropsScaledByLevel()
+    {
+        var stats = new stat.Stats();
+        stats.stats.Add(new stat.Stat { uid = "US_M10", type = "M", attackType = "C", hp = 1000, damage = 100, spawnRectType = "H", spawnCircleType = "N", deploy = "" });
+        var bytes = new MemoryStream();
+        stats.Pack(new BinaryWriter(bytes));
+        try
+        {
+            Assert.True(game.Stat.LoadData(bytes.ToArray()));
+            game.Props props = game.Stat.Get(game.UID.US_M10, 3);
+            Assert.Equal(1200, props._hp);
+            Assert.Equal(game.NATION.USA, props._nation);
+            Assert.Equal(game.UID.None, props._deploy);
+            Assert.Equal(1000, game.Stat.GetRef(game.UID.US_M10)._hp);
+
+            stats.stats[0].type = "TANK";
+            bytes = new MemoryStream();
+            stats.Pack(new BinaryWriter(bytes));
+            Assert.False(game.Stat.LoadData(bytes.ToArray()));
+        }
+        finally
+        {
+            game.Stat.LoadData(File.ReadAllBytes(Path.Combine(AppContext.BaseDirectory, "Resources", "Data", "balance.bytes")));
+        }
+    }
 }
