@@ -94,6 +94,12 @@ static class MainScene
         new GameObject("Sound").AddComponent<AudioSource>();
         var replayList = new GameObject("ReplayList").AddComponent<ReplayListHandler>();
         replayList._replayItemPrefab = Resources.Load<ReplayItem>("Prefabs/ReplayItem");
+        foreach (var side in new[] { replayList._replayItemPrefab.myDeck, replayList._replayItemPrefab.enemyDeck })
+        {
+            side._cardList = new List<ReplayCard>();
+            for (int i = 1; i <= 8; i++)
+                side._cardList.Add(side.transform.Find("Card" + i).GetComponent<ReplayCard>());
+        }
         DropBlanks(replayList);
     }
 
