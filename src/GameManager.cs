@@ -40,6 +40,7 @@ public class GameManager : MonoBehaviour, IUnitViewFactory
 
         switch (MatchInfo._gameMode)
         {
+            case GAME_MODE.PVP: _game = new GamePvP(); break;
             case GAME_MODE.PVP_AI: _game = new GamePvPAI(); break;
             case GAME_MODE.TRAINING: _game = new GameTraining(); break;
             case GAME_MODE.REPLAY: _game = new GameReplay(); break;

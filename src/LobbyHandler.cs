@@ -288,26 +288,36 @@ public class LobbyHandler : SceneSingleton<LobbyHandler>
     }
 
     /// <summary>
-    /// Player1 plays the UP side and Player2 the DOWN side; I am the one with my db id, the other is the AI.
+    /// Player1 plays the UP side and Player2 the DOWN side; I am the one with my db id, the other is the AI,
+    /// or a player who comes through the relay at RelayAddress ("host:port").
     /// </summary>
     void OnMatchAck(Session session, IPacket packet)
     {
         MatchAck ack = packet as MatchAck;
         FlagManager.IsWaitingBattleAck = false;
         SIDE mySide = (ack.Player1.DbId == MemoryStorage.DbId) ? SIDE.UP : SIDE.DOWN;
+        PLAYER_MODE opponentMode = ack.IsAIPlay ? PLAYER_MODE.AI : PLAYER_MODE.NETWORK;
 
         Mission.Instance = new SiegeMission();
-        InitPlayer(SIDE.UP, ack.Player1, mySide);
-        InitPlayer(SIDE.DOWN, ack.Player2, mySide);
-        MatchInfo.Setting(GAME_MODE.PVP_AI, mySide, ack.MatchId);
+        InitPlayer(SIDE.UP, ack.Player1, mySide, opponentMode);
+        InitPlayer(SIDE.DOWN, ack.Player2, mySide, opponentMode);
+        if (ack.IsAIPlay)
+        {
+            MatchInfo.Setting(GAME_MODE.PVP_AI, mySide, ack.MatchId);
+        }
+        else
+        {
+            string[] relay = ack.RelayAddress.Split(':');
+            MatchInfo.SettingPVP(GAME_MODE.PVP, mySide, ack.MatchId, relay[0], int.Parse(relay[1]));
+        }
 
         AnalyticsEvents.BattleStart(ack.IsAIPlay);
         SceneManager.LoadScene("Game01");
     }
 
-    void InitPlayer(SIDE side, MatchPlayer player, SIDE mySide)
+    void InitPlayer(SIDE side, MatchPlayer player, SIDE mySide, PLAYER_MODE opponentMode)
     {
-        MatchInfo.Info(side).Init(side == mySide ? PLAYER_MODE.INPUT : PLAYER_MODE.AI, Deck.LoadMatchDeck(player.Deck),
+        MatchInfo.Info(side).Init(side == mySide ? PLAYER_MODE.INPUT : opponentMode, Deck.LoadMatchDeck(player.Deck),
             player.DbId, player.Name, player.Level, player.Elo, (NATION)player.Nation);
     }
 

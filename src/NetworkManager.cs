@@ -30,13 +30,13 @@ public class NetworkManager
   // tcp socket
   Socket _soc;
 
-  // packet header : 4바이트 크기 + 4바이트 command (big endian)
+  // packet header : 4바이트 크기 + 4바이트 command (little endian)
   // packet : header(8바이트) + 데이터
 
   // recv 처리 변수
   private const int BUF_SIZE = 2048;
   /// <summary>
-  /// The header is a 4-byte payload length and then a 4-byte command, both big endian; a 10-byte
+  /// The header is a 4-byte payload length and then a 4-byte command, both little endian; a 10-byte
   /// payload travels as 18 bytes.
   /// </summary>
   private const int TOTAL_HEADER_SIZE = 8;
@@ -120,7 +120,13 @@ public class NetworkManager
   public void ReadCallback(IAsyncResult ar)
   {
     CALLBACK cb = (CALLBACK)ar.AsyncState;
-    int readCount = _soc.EndReceive(ar);
+    int readCount;
+    try {
+      readCount = _soc.EndReceive(ar);
+    } catch (Exception e) {
+      cb(e, null);
+      return;
+    }
     // A zero-byte read means the peer closed the connection.
     if (readCount > 0) {
       _recvSize += readCount;

@@ -14,7 +14,7 @@ using MiniCombatProtocol;
 using MiniCombatServer.CommonData;
 using Zallelor;
 
-static class Program
+static partial class Program
 {
 	// Elo step of a match result (standard Elo factor); the gold of a win comes from ArenaInfoTable.
 	const int EloK = 32;
@@ -54,7 +54,7 @@ static class Program
 		var listener = new TcpListener(IPAddress.Loopback, port);
 		listener.Start();
 		new Thread(MatchTimer) { IsBackground = true }.Start();
-		// The pvp relay (pvp/ protocol on RELAY_PORT) is served here too, in a later issue.
+		StartRelay(); // the pvp relay (pvp/ protocol) on RELAY_PORT, in Relay.cs
 		Console.WriteLine("game server stand-in on 127.0.0.1:" + port + ", players " + _store.FilePath + " (" + _store.Players.Count + "), receipts " + _receipts);
 		while (true)
 		{
