@@ -122,34 +122,6 @@ public class LobbyTests
     }
 
     [Fact]
-    public void BattleButtonStartsTheServerMatchOnce()
-    {
-        Harness.SignIn();
-        LobbyHandler.Instance.OnBattleButtonClicked();
-        LobbyHandler.Instance.OnBattleButtonClicked();
-        Harness.Until(() => EngineLoop.SceneName == "Game01");
-        Assert.Equal(GAME_MODE.PVP_AI, MatchInfo._gameMode);
-        Assert.Equal(PLAYER_MODE.INPUT, MatchInfo.Me._playerMode);
-        Assert.Equal(MemoryStorage.DbId, MatchInfo.Me._dbid);
-        Assert.Equal(PLAYER_MODE.AI, MatchInfo.Opponent._playerMode);
-        Assert.Equal(Deck.DECK_SIZE, MatchInfo.Opponent._deck.Count);
-        Assert.Equal(1, Harness.Count("OnDispatch Cmd: MatchAck"));
-    }
-
-    [Fact]
-    public void TrainingButtonStartsALocalMatch()
-    {
-        Harness.SignIn();
-        LobbyHandler.Instance.OnTrainingButtonClicked();
-        EngineLoop.Frame();
-        Assert.Equal("Game01", EngineLoop.SceneName);
-        Assert.Equal(GAME_MODE.TRAINING, MatchInfo._gameMode);
-        Assert.Equal(MemoryStorage.GetCurrentDeck(), Enumerable.Range(0, MatchInfo.Me._deck.Count).Select(i => (int)MatchInfo.Me._deck.Get(i)._uid));
-        Assert.Equal(PLAYER_MODE.AI, MatchInfo.Opponent._playerMode);
-        Assert.Equal(Deck.DECK_SIZE, MatchInfo.Opponent._deck.Count);
-    }
-
-    [Fact]
     public void NotificationCenterDeliversUntilTheObserverIsRemoved()
     {
         EngineLoop.Reset();

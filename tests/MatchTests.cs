@@ -86,10 +86,16 @@ public class MatchTests
     {
         Harness.SignIn();
         int elo = MemoryStorage.Elo;
+        // A double tap sends one request.
+        EngineLoop.Call("/LobbyHandler", "OnBattleButtonClicked", null);
         EngineLoop.Call("/LobbyHandler", "OnBattleButtonClicked", null);
         Play.Until(() => EngineLoop.SceneName == "Game01", 2000, 10);
+        Assert.Equal(1, Harness.Count("OnDispatch Cmd: MatchAck"));
         Assert.Equal(GAME_MODE.PVP_AI, MatchInfo._gameMode);
+        Assert.Equal(PLAYER_MODE.INPUT, MatchInfo.Me._playerMode);
+        Assert.Equal(MemoryStorage.DbId, MatchInfo.Me._dbid);
         Assert.Equal(PLAYER_MODE.AI, MatchInfo.Opponent._playerMode);
+        Assert.Equal(Deck.DECK_SIZE, MatchInfo.Opponent._deck.Count);
 
         Play.Until(() => Mission.GameOver);
         Play.Until(() => Play.Active("/UICanvas/EndPopup"), 1000, 10);
@@ -111,6 +117,9 @@ public class MatchTests
         EngineLoop.Call("/LobbyHandler", "OnTrainingButtonClicked", null);
         EngineLoop.Frame();
         Assert.Equal(GAME_MODE.TRAINING, MatchInfo._gameMode);
+        Assert.Equal(MemoryStorage.GetCurrentDeck(), Enumerable.Range(0, MatchInfo.Me._deck.Count).Select(i => (int)MatchInfo.Me._deck.Get(i)._uid));
+        Assert.Equal(PLAYER_MODE.AI, MatchInfo.Opponent._playerMode);
+        Assert.Equal(Deck.DECK_SIZE, MatchInfo.Opponent._deck.Count);
         Assert.True(Play.Active("/UICanvas/StartPopup"));
         Play.Until(() => Play.Active("/UICanvas/EndPopup"), 12000);
         Assert.False(Play.Active("/UICanvas/StartPopup"));
