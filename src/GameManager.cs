@@ -48,7 +48,6 @@ public class GameManager : MonoBehaviour, IUnitViewFactory
         }
 
         PlaceCanvas.Clear();
-        Fog.Init();
         GameLogic.Init(this);
         Mission.Instance.Init(_game);
 
