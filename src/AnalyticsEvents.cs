@@ -43,9 +43,8 @@ public static class AnalyticsEvents
         // Picks the local player's side by DbId; if neither side matches, index 1 is taken as
         // mine.
         ReplaySummary.Side mySide = (MemoryStorage.DbId == summary.sides[0].dbid) ? summary.sides[0] : summary.sides[1];
-        // Checked separately from mySide, so when neither dbid matches both resolve to sides[0]'s
-        // complement rules: mySide is sides[1] and opponentSide is sides[0].
-        ReplaySummary.Side opponentSide = (MemoryStorage.DbId == summary.sides[1].dbid) ? summary.sides[1] : summary.sides[0];
+        // The opponent is the other side.
+        ReplaySummary.Side opponentSide = (mySide == summary.sides[0]) ? summary.sides[1] : summary.sides[0];
        
         var data = new Dictionary<string, object>()
         {

@@ -7,7 +7,7 @@ using game;
 /// Base of every unit view, and the view itself for units without a controller of their own. The
 /// simulation drives it through IUnitView: it places and turns the prefab, keeps a health bar over
 /// it, shows a placing bar, shows and hides it with the fog, and gives the object back to the pool.
-/// Subclasses may hide Awake, so nothing here depends on one.
+/// Subclasses may hide Awake, so Awake here only collects the renderers, as theirs do.
 /// </summary>
 public class UnitController : MonoBehaviour, IUnitView
 {
@@ -29,6 +29,11 @@ public class UnitController : MonoBehaviour, IUnitView
     protected Vector3 _newPos;
 
     private Renderer[] _renderers = new Renderer[0];
+
+    private void Awake()
+    {
+        SetAllRenderers();
+    }
 
     public virtual void OnInit(BaseUnit unit, Vector pos, int rotation, int altitude)
     {

@@ -34,6 +34,16 @@ static class Harness
         Thread.Sleep(1000);
     }
 
+    // Starts the server anew, answering clients older than minVersion (null: none) with an update request.
+    public static void RestartServer(string minVersion)
+    {
+        _server.Kill();
+        _server.WaitForExit();
+        _server = null;
+        Environment.SetEnvironmentVariable("MIN_APP_VERSION", minVersion);
+        StartServer();
+    }
+
     // Loads the Start scene for a new player, or for the one whose data folder is given; returns the folder.
     public static string Boot(string dataPath = null, string host = "127.0.0.1")
     {

@@ -68,6 +68,17 @@ public class ReplayTests
         EngineLoop.Call("/UICanvasReplay", "Pause", null);
         EngineLoop.Frames(2);
         Assert.Equal(101, GameLogic.Frame);
+
+        // The red toggle is UP's fog: tapped off, the UP units that DOWN does not see are hidden; on again, shown.
+        Play.Until(() => GameLogic.Frame == 1500, 10000);
+        Func<int> hidden = () => UnityEngine.Object.FindObjectsOfType<UnitController>().Count(v => !v.GetComponent<Renderer>().enabled);
+        int before = hidden();
+        EngineLoop.Tap("/UICanvasReplay/ButtonRight/ToggleRed");
+        Assert.False(Fog.GetSideFlag(SIDE.UP));
+        Assert.True(hidden() > before);
+        EngineLoop.Tap("/UICanvasReplay/ButtonRight/ToggleRed");
+        Assert.True(Fog.GetSideFlag(SIDE.UP));
+        Assert.Equal(before, hidden());
         Assert.Equal("all true", Finish());
     }
 
@@ -122,5 +133,13 @@ public class ReplayTests
 
         Assert.Equal(Localization.Get("REPLAY_WIN"), Row(won).Result.text);
         Assert.Equal(Localization.Get("REPLAY_DRAW"), Row(draw).Result.text);
+
+        // Watching a replay where I am the first side logs the other side as the opponent.
+        var output = new StringWriter();
+        TextWriter stdout = Console.Out;
+        Console.SetOut(output);
+        try { Row(draw).ReplayButtonClicked(); }
+        finally { Console.SetOut(stdout); }
+        Assert.Contains("myNnation=USA myArena=2 opponentNation=DEU opponentArena=3", output.ToString());
     }
 }

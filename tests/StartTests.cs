@@ -61,6 +61,25 @@ public class StartTests
         EngineLoop.Frame();
         Assert.Equal(Localization.Get("FAILED_TO_LOGIN"), EngineLoop.Find("/Starter/StatusMessage").GetComponent<Text>().text);
         Assert.Equal("Start", EngineLoop.SceneName);
+
+        // A server that wants a newer version than the client's asks for an update first.
+        Harness.RestartServer("1.1");
+        try
+        {
+            Harness.Boot(folder);
+            Harness.Until(() => Harness.Count("OnLoginFailAck: NeedAppUpdate") == 1);
+            EngineLoop.Frame();
+            GameObject window = EngineLoop.Find("/Starter/UpdateWindow");
+            Assert.True(window.activeSelf);
+            Assert.Equal(Localization.Get("UPGRADE_APP"), window.transform.Find("MessageBackground/Message").GetComponent<Text>().text);
+            Assert.Equal(Localization.Get("YES"), window.transform.Find("OkButton/Text").GetComponent<Text>().text);
+            EngineLoop.Call("/Starter", "QuitApplication", null);
+            Assert.True(EngineLoop.QuitRequested);
+        }
+        finally
+        {
+            Harness.RestartServer(null);
+        }
     }
 
     // Two frames in one read, then a frame split over two reads: each reaches the handler once, whole.

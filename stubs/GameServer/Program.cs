@@ -24,6 +24,7 @@ static partial class Program
 	static Store _store;
 	static string _receipts;
 	static int _relayPort;
+	static Version _minVersion; // older clients are told to update; null accepts every version
 	static int _nextMatchId = 1;
 	static readonly List<Waiter> Waiting = new List<Waiter>();
 	static readonly Dictionary<int, Match> Matches = new Dictionary<int, Match>();
@@ -35,6 +36,7 @@ static partial class Program
 	{
 		int port = int.Parse(Env("GAME_SERVER_PORT", "5000"));
 		_relayPort = int.Parse(Env("RELAY_PORT", "5001"));
+		_minVersion = Env("MIN_APP_VERSION", null) is string min ? new Version(min) : null;
 		_receipts = Path.GetFullPath(Env("IAP_RECEIPTS", "receipts.txt"));
 		_store = new Store(Env("GAME_SERVER_DATA", "players.txt"));
 		LoadTables();
@@ -190,7 +192,9 @@ static partial class Program
 				{
 					string guid = r.Guid.Trim();
 					Player p;
-					if (!Guid.TryParse(guid, out _))
+					if (_minVersion != null && new Version(r.Version) < _minVersion)
+						outbox.Add(c, new LoginFailAck { Result = LoginFailReason.NeedAppUpdate });
+					else if (!Guid.TryParse(guid, out _))
 						outbox.Add(c, new LoginFailAck { Result = LoginFailReason.InvalidGuidFormat });
 					else if (!_store.Players.TryGetValue(guid, out p))
 						outbox.Add(c, new LoginFailAck { Result = LoginFailReason.NoPlayerData });

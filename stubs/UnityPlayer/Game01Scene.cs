@@ -28,7 +28,10 @@ static class Game01Scene
 
     public static void Build()
     {
-        // A blank prefab adds the script it is asked for; the rest get UnitController when the view is made.
+        // Each unit prefab holds its model's renderer. A blank prefab adds the script it is asked for; the rest
+        // get UnitController when the view is made.
+        foreach (UID uid in Enum.GetValues(typeof(UID)))
+            if (uid.CheckPrefab()) Res.GetPrefab(uid).GetComponent<MeshRenderer>();
         foreach (var pair in Controllers) Res.GetPrefab(pair.Key).GetComponent(pair.Value);
 
         new GameObject("MyPool").AddComponent<MyPool>();
@@ -88,8 +91,12 @@ static class Game01Scene
         Popups(canvas);
         Child(canvas, "Time").AddComponent<Text>().gameObject.AddComponent<GameUITime>();
         var fogs = Child(canvas, "ButtonRight");
-        Child(fogs, "ToggleRed").AddComponent<Toggle>().isOn = true;
-        Child(fogs, "ToggleBlue").AddComponent<Toggle>().isOn = true;
+        foreach (string name in new[] { "ToggleRed", "ToggleBlue" })
+        {
+            var toggle = Child(fogs, name).AddComponent<Toggle>();
+            toggle.isOn = true;
+            toggle.onValueChanged.AddListener(on => ui.ToggleFog());
+        }
         Deck(Child(canvas, "UpDeck"), "DeckReplay");
         Deck(Child(canvas, "DownDeck"), "DeckReplay");
     }

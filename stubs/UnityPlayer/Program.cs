@@ -5,9 +5,11 @@
 //   seconds S                run frames for S seconds of game time
 //   call PATH METHOD [ARG]   SendMessage(METHOD, ARG) to the object at PATH, as a button wired to it would
 //   set PATH TEXT            type TEXT into the Text or UILabel at PATH
+//   tap PATH                 tap the Toggle at PATH: it flips, and what the scene wires to its change runs
 //   mouse down|move|up X Z   touch at world position (X, 0, Z); seen by the next frame
 //   key NAME                 a key pressed and let go (e.g. Escape); seen by the next frame
-//   show [PATH]              print the active objects under PATH (all roots without one), with their texts
+//   show [PATH]              print the active objects under PATH (all roots without one), with their texts;
+//                            "(hidden)" marks one whose renderers are all off
 //   quit                     quit (as does the end of input)
 // Settings are environment variables: GAME_SERVER_HOST, UNITY_DATA_PATH, UNITY_LANGUAGE (see the README).
 using System;
@@ -43,6 +45,7 @@ static class Program
             case "seconds" when args.Count == 2: Frames((int)Math.Ceiling(float.Parse(args[1], inv) / EngineLoop.FrameStep - 1e-4)); break;
             case "call" when args.Count == 3 || args.Count == 4: EngineLoop.Call(args[1], args[2], args.Count == 4 ? args[3] : null); break;
             case "set" when args.Count >= 2: EngineLoop.Set(args[1], rest[1]); break;
+            case "tap" when args.Count == 2: EngineLoop.Tap(args[1]); break;
             case "mouse" when args.Count == 4: EngineLoop.Mouse(args[1], float.Parse(args[2], inv), float.Parse(args[3], inv)); break;
             case "key" when args.Count == 2: EngineLoop.Key(args[1]); break;
             case "show": Console.Out.Write(EngineLoop.Show(args.Count > 1 ? args[1] : null)); break;

@@ -156,6 +156,17 @@ namespace UnityEngine
             else Console.Out.WriteLine("error: no text field at " + path);
         }
 
+        // A tap on the Toggle at PATH flips it, as Unity's Toggle does on a click.
+        public static void Tap(string path)
+        {
+            var go = Find(path);
+            if (go == null) { Console.Out.WriteLine("error: no object " + path); return; }
+            if (!go.activeInHierarchy) { Console.Out.WriteLine("error: object " + path + " is inactive"); return; }
+            var toggle = go._comps.OfType<UI.Toggle>().FirstOrDefault();
+            if (toggle != null) toggle.isOn = !toggle.isOn;
+            else Console.Out.WriteLine("error: no toggle at " + path);
+        }
+
         public static void Mouse(string action, float x, float z)
         {
             Input.mousePosition = new Vector3(x, z, 0);
@@ -197,6 +208,8 @@ namespace UnityEngine
                 if (c is UI.Text tx) sb.Append(" \"").Append(tx.text).Append('"');
                 else if (c is global::UILabel lb) sb.Append(" \"").Append(lb.text).Append('"');
             }
+            var renderers = t._go._comps.OfType<Renderer>().ToList();
+            if (renderers.Count > 0 && renderers.All(r => !r.enabled)) sb.Append(" (hidden)");
             sb.Append('\n');
             foreach (var ch in t._children) ShowTree(sb, ch, depth + 1);
         }
