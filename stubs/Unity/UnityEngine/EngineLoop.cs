@@ -137,11 +137,20 @@ namespace UnityEngine
             return Engine.FindPath(path, false, false);
         }
 
-        public static void Call(string path, string method, string arg)
+        // The active object at path, as a touch can reach it; null (and the error printed) otherwise.
+        static GameObject Touchable(string path)
         {
             var go = Find(path);
-            if (go == null) { Console.Out.WriteLine("error: no object " + path); return; }
-            if (!go.activeInHierarchy) { Console.Out.WriteLine("error: object " + path + " is inactive"); return; }
+            if (go == null) Console.Out.WriteLine("error: no object " + path);
+            else if (!go.activeInHierarchy) Console.Out.WriteLine("error: object " + path + " is inactive");
+            else return go;
+            return null;
+        }
+
+        public static void Call(string path, string method, string arg)
+        {
+            var go = Touchable(path);
+            if (go == null) return;
             if (!Engine.Send(go, method, arg, true)) Console.Out.WriteLine("error: no method " + method + " on " + path);
         }
 
@@ -159,9 +168,8 @@ namespace UnityEngine
         // A tap on the Toggle at PATH flips it, as Unity's Toggle does on a click.
         public static void Tap(string path)
         {
-            var go = Find(path);
-            if (go == null) { Console.Out.WriteLine("error: no object " + path); return; }
-            if (!go.activeInHierarchy) { Console.Out.WriteLine("error: object " + path + " is inactive"); return; }
+            var go = Touchable(path);
+            if (go == null) return;
             var toggle = go._comps.OfType<UI.Toggle>().FirstOrDefault();
             if (toggle != null) toggle.isOn = !toggle.isOn;
             else Console.Out.WriteLine("error: no toggle at " + path);
