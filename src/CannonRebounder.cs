@@ -38,7 +38,7 @@ public class CannonRebounder
 			// × 0.005 = 0.08 units with the default multiplier.
 			if(Time.fixedTime - _reboundTick > (6 - _reboundPaceIdx) * 0.02f) {
 				_reboundTick = Time.fixedTime;
-				Vector3 nextPos = _reboundPosition + transform.TransformDirection(firePoint.forward).normalized * (_reboundPaceIdx % 2 == 1 ? -1 : 1) * speed * 0.005f;
+				Vector3 nextPos = _reboundPosition + firePoint.forward.normalized * (_reboundPaceIdx % 2 == 1 ? -1 : 1) * speed * 0.005f;
 				transform.position = nextPos;
 				_reboundPaceIdx--;
 			}

@@ -19,8 +19,8 @@ public class CoolTimeButton : MonoBehaviour {
 	
 	private GameObject _selectedObj;
 	
-	// Use this for initialization
-	void Start () {
+	// Awake, so that the player's Init of the coin cost, made in its Start, is kept.
+	void Awake () {
 		this._img = this.gameObject.GetComponent<Image>();
 		this._btn = this.gameObject.GetComponent<Button>();
 		
@@ -45,6 +45,9 @@ public class CoolTimeButton : MonoBehaviour {
 			this._img.fillAmount = 1f;
 			if( (_coin <= _player.Coin) && (!this._btn.enabled) ) {
 				this._btn.enabled = true;
+			}
+			else if( (_coin > _player.Coin) && this._btn.enabled ) {
+				this._btn.enabled = false;
 			}
 		}
 		else {

@@ -56,11 +56,11 @@ public class GameUITime : MonoBehaviour
                 _scale100 -= DECREASE_SCALE100;
                 _scaleVector.Set(Scale, Scale, Scale);
                 transform.localScale = _scaleVector;
-
-                // The colour fades from red to white over one second measured from the last
-                // SetTime. Lerp clamps at white.
-                _text.color = Color.Lerp(Color.red, Color.white, Time.fixedTime - _startTime);
             }
+
+            // The colour fades from red to white over one second measured from the last
+            // SetTime, past the end of the scale pop. Lerp clamps at white.
+            _text.color = Color.Lerp(Color.red, Color.white, Time.fixedTime - _startTime);
         }
     }
 

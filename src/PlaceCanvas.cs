@@ -31,7 +31,8 @@ public class PlaceCanvas : MonoBehaviour
 
   public static void UpdateAll()
   {
-    for (int i = 0; i < _list.Count; ++i) {
+    // Backwards, so a bar that releases itself does not make the next one skip this update.
+    for (int i = _list.Count - 1; i >= 0; --i) {
       _list[i].UpdateProgress();
     }
   }

@@ -120,8 +120,8 @@ public static class ReplayManager
 
 	public static void LogInput(NewUnit nu)
 	{
-		// The recorded line has the shape "frame uid/caid/side/level/x,y". LoadInputLog splits it
-		// on space, slash and comma, and expects at least 7 fields.
+		// The recorded line has the shape "frame deployFrame/uid/side/level/x,y". LoadInputLog splits
+		// it on space, slash and comma, expects at least 7 fields, and enqueues at deployFrame.
 		_inputLogger.Write("{0} {1}/{2}/{3}/{4}/{5},{6}", GameLogic.Frame, nu.frame, nu.uid, nu.side, nu.level, nu.pos._x, nu.pos._y);
 	}
 

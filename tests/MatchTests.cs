@@ -32,13 +32,14 @@ static class Play
         MemoryStorage.data = new MiniCombatProtocol.GameData { DbId = 7, Name = "Me", Elo = 1000 };
     }
 
-    // A training match set up as the lobby sets one up: my USA test deck (DOWN) against DEU (UP).
+    // A training match set up as the lobby sets one up: my USA test deck (DOWN) against DEU (UP);
+    // the match id, which seeds the AI, is fixed so that each run plays the same match.
     public static void Training(PLAYER_MODE up, PLAYER_MODE down)
     {
         Mission.Instance = new SiegeMission();
         MatchInfo.Info(SIDE.DOWN).InitTest(down, NATION.USA, 1);
         MatchInfo.Info(SIDE.UP).InitTest(up, NATION.DEU, 1);
-        MatchInfo.Setting(GAME_MODE.TRAINING, SIDE.DOWN);
+        MatchInfo.Setting(GAME_MODE.TRAINING, SIDE.DOWN, 1);
         EngineLoop.Start("Game01");
     }
 
@@ -155,6 +156,8 @@ public class MatchTests
 
         Play.Deploy(1, -2, -6);
         Assert.Equal(2, me.Coin);
+        // A cooled-down card that the coins no longer cover is disabled again.
+        Assert.False(EngineLoop.Find("/UICanvas/Deck/Deck4/Unit").GetComponent<Button>().enabled);
         Play.Deploy(3, 0, -6);
         Assert.Equal(Localization.Get("NOT_ENOUGH_POINT"), Play.Text("/UICanvas/TimedMessagePopup/Message"));
         Assert.Equal(2, me.Coin);

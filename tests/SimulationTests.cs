@@ -24,7 +24,7 @@ public class SimulationTests
         public void OnFire(int rotation, int turretRotation, int fireIdx, Vector hitPos) { Events.Add("fire " + _unit.Uid + (hitPos != null ? " hit" : "")); }
         public void OnDie(ATTACK_TYPE attackType) { Events.Add("die " + _unit.Uid + " " + attackType); }
         public void OnDestroyUnit() { }
-        public void OnHit(int hp, int curHp, int damage) { }
+        public void OnHit(int hp, int curHp, int damage) { Events.Add("hit " + _unit.Uid); }
         public void OnSetState(BaseUnit.STATE state) { }
         public void OnShow() { }
         public void OnHide() { }
@@ -100,6 +100,8 @@ public class SimulationTests
         Assert.Equal(866, v._x);
         Assert.Equal(500, v._y);
         Assert.Equal(50, new Vector(0, 0).Distance(new Vector(30, 40)));
+        Assert.Equal(DIRECTION.UP_LEFT, DIRECTION.GetRotationToFlag(1350));
+        Assert.Equal(DIRECTION.DOWN, DIRECTION.GetRotationToFlag(2700));
 
         Grid.Clear();
         Physics.Clear();
@@ -159,6 +161,13 @@ public class SimulationTests
             barrack.Hit(new Damage(target));
         Assert.Equal(0, Damage.GetBoost(SIDE.DOWN, UNIT_TYPE.H));
         Assert.Equal(plain, damage.GetDamage(UNIT_TYPE.H));
+
+        // A flame zone hits an enemy whose centre is inside it once a tick.
+        NewMatch();
+        Create(UID.FlameSmall, SIDE.DOWN, 0, 0);
+        Create(UID.German_Tiger, SIDE.UP, 0, 50);
+        for (int i = 0; i < 50 && !NullView.Events.Contains("hit German_Tiger"); i++) GameLogic.Update();
+        Assert.Single(NullView.Events, e => e == "hit German_Tiger");
     }
 
     [Fact]

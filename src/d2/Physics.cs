@@ -19,7 +19,7 @@ public static class DIRECTION {
     /// Rotation is in tenths of a degree, so each of 16 sectors spans 22.5 degrees. The rotation
     /// must be in 0..3599 or the index leaves the table.
     /// </summary>
-    private const int D225 = 2250;
+    private const int D225 = 225;
 
     private static int[] ROTATION_TO_FLAG = new int[] {
         RIGHT, UP_RIGHT, UP_RIGHT, UP,

@@ -94,6 +94,9 @@ namespace d2fog
 		{
 			// Packs the step as dx*10 + dy, with dx and dy equal to x0 − x1 and y0 − y1; for
 			// example a step from (5, 5) to (6, 6) gives −11, which is direction 0.
+			// A move of more than one cell on either axis has no step table.
+			if (System.Math.Abs(x0 - x1) > 1 || System.Math.Abs(y0 - y1) > 1)
+				return -1;
 			int diff = (x0 - x1) * 10 + (y0 - y1);
 			switch (diff)
 			{

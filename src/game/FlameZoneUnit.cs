@@ -113,10 +113,9 @@ namespace game
                     {
                         unit.Hit(_damage);
                     }
-
-                    // Second hit when the segment toward the unit enters its box within the
-                    // radius; a unit whose centre is inside can be hit twice per tick.
-                    if (d2.LiangBarsky.CheckIntersect(_pos, unit._pos._x - _pos._x, unit._pos._y - _pos._y, unit._aabb, _v) &&
+                    // Otherwise it is hit once when the segment toward the unit enters its box
+                    // within the radius.
+                    else if (d2.LiangBarsky.CheckIntersect(_pos, unit._pos._x - _pos._x, unit._pos._y - _pos._y, unit._aabb, _v) &&
                         _pos.CheckInRangePow2(_v, _radiusPow2))
                     {
                         unit.Hit(_damage);
@@ -145,8 +144,7 @@ namespace game
                         }
                         unit.Hit(_damage);
                     }
-
-                    if (d2.LiangBarsky.CheckIntersect(_pos, unit._pos._x - _pos._x, unit._pos._y - _pos._y, unit._aabb, _v) &&
+                    else if (d2.LiangBarsky.CheckIntersect(_pos, unit._pos._x - _pos._x, unit._pos._y - _pos._y, unit._aabb, _v) &&
                         _pos.CheckInRangePow2(_v, _radiusPow2))
                     {
                         unit.Hit(_damage);
