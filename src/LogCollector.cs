@@ -5,6 +5,8 @@ using System.Text;
 public class LogCollector : MonoBehaviour
 {
     private string filename;
+    // The threaded callback can run on several threads at once; one writer at a time.
+    private static readonly object fileLock = new object();
 
     private void Awake()
     {
@@ -22,13 +24,16 @@ public class LogCollector : MonoBehaviour
         string outputText = string.Format("logType: {0}, stacktrace: {1}, condition: {2}\n", type.ToString(), stacktrace, condition);
 
         //NOTE このタイミングだとまだファイルが削除された状態のままになっているので、ファイルが無かったらTextを作る
-        if (!File.Exists(this.filename))
+        lock (fileLock)
         {
-            File.WriteAllText(this.filename, outputText, Encoding.UTF8);
-        }
-        else
-        {
-            File.AppendAllText(this.filename, outputText, Encoding.UTF8);
+            if (!File.Exists(this.filename))
+            {
+                File.WriteAllText(this.filename, outputText, Encoding.UTF8);
+            }
+            else
+            {
+                File.AppendAllText(this.filename, outputText, Encoding.UTF8);
+            }
         }
     }
 

@@ -248,10 +248,11 @@ public class NotificationCenter : SceneSingleton<NotificationCenter> {
 		    && this.messageObservings.ContainsKey(notification.message)) {
 			List<Observing> observings = this.messageObservings[notification.message];
 			// Count is re-read on every pass, so an observer added during dispatch is called in
-			// the same round.
+			// the same round; one that removed itself shifted the next one into slot i.
 			for(int i = 0; i < observings.Count; ++i) {
 				Observing observing = observings[i];
 				observing.observer(notification);
+				if(i < observings.Count && observings[i] != observing) --i;
 			}
         }
         else if (notification.sender != null
@@ -262,6 +263,7 @@ public class NotificationCenter : SceneSingleton<NotificationCenter> {
             {
                 Observing observing = observings[i];
                 observing.observer(notification);
+                if (i < observings.Count && observings[i] != observing) --i;
             }
         }
 		// The notification goes back to the pool after dispatch, so observers must not keep a

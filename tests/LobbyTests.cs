@@ -140,6 +140,14 @@ public class LobbyTests
         center.RemoveObserver(observer);
         center.SendNotification("M", new Dictionary<string, object> { { "v", 4 } });
         Assert.Equal(2, got.Count);
+
+        // An observer that removes itself in its callback does not make the next one miss it.
+        NotificationCenter.Observer once = null;
+        once = n => center.RemoveObserver(once);
+        center.AddObserver(once, "M");
+        center.AddObserver(observer, "M");
+        center.SendNotification("M", new Dictionary<string, object> { { "v", 5 } });
+        Assert.Equal(new object[] { 1, 2, 5 }, got);
     }
 
     [Fact]

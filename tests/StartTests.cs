@@ -125,6 +125,20 @@ public class StartTests
         Assert.Equal(1, ArenaInfoTable.GetByElo(1199).Level);
         Assert.Equal(2, ArenaInfoTable.GetByElo(1200).Level);
         Assert.Equal(20, ArenaInfoTable.GetByElo(5000).Gold);
+
+        // An escaped quote stays in its string, a fraction reads the same in a comma-decimal
+        // culture, and an unclosed document leaves nothing behind for the next one.
+        var culture = System.Globalization.CultureInfo.CurrentCulture;
+        System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+        try
+        {
+            JNode node = JNode.LoadFromString("{\"name\":\"say \\\"hi\\\", [go]\",\"rate\":0.5}");
+            Assert.Equal("say \\\"hi\\\", [go]", node.GetNode("name").GetStringValue());
+            Assert.Equal(0.5, node.GetNode("rate").GetDoubleValue());
+        }
+        finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
+        JNode.LoadFromString("[{\"level\":1}");
+        Assert.Equal(2, JNode.LoadFromString("[1,2]").GetArraySize());
     }
 
     [Fact]

@@ -95,6 +95,7 @@ namespace Zallelor {
     public static JNode LoadFromString(string jsonStr) {
       Token_.Clear();
       TokenPos_.Clear();
+      NodeStack_.Clear();
       // Tokenizing works on UTF-8 bytes, and each token is decoded back to a string on its own.
       byte[] buf = Encoding.UTF8.GetBytes(jsonStr);
       Step0(buf, buf.Length, ref Token_, ref TokenPos_);
@@ -493,10 +494,16 @@ namespace Zallelor {
         }
 
         if (IsDelimiter(c) != 0) {
-          // Inside a string only a closing quote ends it, so brackets, commas and colons stay in
-          // the text.
-          if (bString && c != '\"') {
-            continue;
+          // Inside a string only a closing quote ends it, so brackets, commas, colons and a quote
+          // escaped by an odd run of backslashes stay in the text, escape included.
+          if (bString) {
+            int slashes = 0;
+            while (buf[i - 1 - slashes] == '\\') {
+              ++slashes;
+            }
+            if (c != '\"' || slashes % 2 == 1) {
+              continue;
+            }
           }
           size = i - lastTokenPos;
           if (0 < size) {
@@ -511,7 +518,7 @@ namespace Zallelor {
           t = Encoding.UTF8.GetString(token1);
           token.Add(t);
           lastTokenPos = i + 1;
-          // Quote tokens toggle string mode; there is no handling of escaped quotes.
+          // Quote tokens toggle string mode.
           if (c == '\"') {
             bString = !bString;
           }
@@ -645,7 +652,7 @@ namespace Zallelor {
           }
           else {
             // Anything else is taken as a number; unrecognized text throws FormatException.
-            valueNode = new JNode(Convert.ToDouble(Token_[i]));
+            valueNode = new JNode(Convert.ToDouble(Token_[i], System.Globalization.CultureInfo.InvariantCulture));
             valueNode.NumberValueString_ = Token_[i];
           }
 

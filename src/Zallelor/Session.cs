@@ -85,6 +85,11 @@ namespace Zallelor
             }
             catch (Exception e)
             {
+                // The socket of a failed connect is closed, so its handle is not left open.
+                if (null != socket)
+                {
+                    socket.Close();
+                }
                 handler.OnError(this, e);
                 return false;
             }
@@ -263,8 +268,12 @@ namespace Zallelor
             }
             finally
             {
-                // socket is cleared even when Shutdown throws, so Connected reports false
-                // afterwards.
+                // socket is closed and cleared even when Shutdown throws, so its handle is released
+                // and Connected reports false afterwards.
+                if (null != socket)
+                {
+                    socket.Close();
+                }
                 socket = null;
             }
         }
