@@ -46,6 +46,8 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
     }
 
     private RewardBasedVideoAd rewardBasedVideoAd;
+	// Set when the shown video rewards, so its close does not report it skipped as well.
+	private bool rewarded;
 	private Dictionary<string, InterstitialAd> interstitialAdDict;
 
 	private string appId = "ca-app-pub-0000000000000000~0000000000";
@@ -236,6 +238,7 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
 			Debug.Log("User rewarded with: " + amount.ToString() + " " + type);
 
 			// The only path that reports Finished; interstitials never raise this event.
+			rewarded = true;
 			manager.AdsCallbackhandler(EAdsResult.Finished);
 		}
 
@@ -263,8 +266,11 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
 				LoadInterstitialAd(ad.adUnitId);
 			}
 
-			// Close always reports Skipped, even after a rewarded video has already reported
-			// Finished.
-			manager.AdsCallbackhandler(EAdsResult.Skipped);
+			// Close reports Skipped unless the video has already reported Finished.
+			if(!rewarded)
+			{
+				manager.AdsCallbackhandler(EAdsResult.Skipped);
+			}
+			rewarded = false;
 		}
 }

@@ -283,7 +283,7 @@ public class Deck : IEnumerable {
                 {
                     return _deck.Get(_position);
                 }
-                catch (IndexOutOfRangeException)
+                catch (ArgumentOutOfRangeException)
                 {
                     throw new InvalidOperationException();
                 }

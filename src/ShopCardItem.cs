@@ -109,20 +109,19 @@ public class ShopCardItem : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns early when the id differs from the held card; _props must be set first or this
-    /// throws.
+    /// Returns early when no card is held or the id differs from the held card.
     /// </summary>
     public void On_LevelUp_Card_Completed(Notification notification)
     {
         int uid = (int)notification.userInfo["id"];
-        if (uid != (int)_props._uid)
+        if (_props == null || uid != (int)_props._uid)
             return;
     }
 
     public void On_Reward_Card_Completed(Notification notification)
     {
         int uid = (int)notification.userInfo["id"];
-        if (uid != (int)_props._uid)
+        if (_props == null || uid != (int)_props._uid)
             return;
     }
 

@@ -15,7 +15,7 @@ public class ShopChestItem : MonoBehaviour
     CrateInfo _crateInfo;
 
     /// <summary>
-    /// A missing table row leaves the default visuals, but a later click still reads _crateInfo.
+    /// A missing table row leaves the default visuals, and a later click does nothing.
     /// </summary>
     private void Start()
     {
@@ -40,6 +40,9 @@ public class ShopChestItem : MonoBehaviour
     /// </summary>
     public void On_ShopChestItemButtonClicked()
     {
+        // A crate with no table row has nothing to sell.
+        if (_crateInfo == null)
+            return;
         var dic = new Dictionary<string, object>();
         dic.Add("chest_type", _crateInfo.Id);
         SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.Purchase_Chest_Button_Clicked, dic);

@@ -32,10 +32,10 @@ public class ShopGemHandler : SceneSingleton<ShopGemHandler>
             // matches than list entries would run past the end of gemItemList.
             foreach (var item in Purchaser.Instance.allItemList)
             {
-                ShopGemItem targetItem = gemItemList[count];
                 PurchaseItem purchaseItem = PurchaseTable.Get(item.sku);
                 if (purchaseItem != null)
                 {
+                    ShopGemItem targetItem = gemItemList[count];
                     targetItem.SetShopGemItem(purchaseItem);
                     targetItem.SetIapPrice(item.price);
                     count++;

@@ -250,9 +250,11 @@ public class Starter : MonoBehaviour
         OpenDisconnectedWindow();
     }
 
+    // Waits, then loads the Start scene again to reconnect.
     IEnumerator WaitForSeconds(int seconds)
     {
         yield return new WaitForSeconds(seconds);
+        SceneManager.LoadScene("Start");
     }
 
     public void LoadStartScene()
@@ -260,7 +262,6 @@ public class Starter : MonoBehaviour
         DisconnectedWindow.SetActive(false);
         StatusMessage.text = Localization.Get("CONNECTING_GAMESERVER");
         StartCoroutine(WaitForSeconds(1));
-        SceneManager.LoadScene("Start");
     }
 
     public void OpenUpdateURL()

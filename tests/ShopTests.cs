@@ -111,8 +111,11 @@ public class ShopTests
     {
         Harness.SignIn();
         int gold = MemoryStorage.Gold;
+        var results = new List<EAdsResult>();
+        NotificationCenter.Instance.AddObserver(n => results.Add((EAdsResult)n.userInfo["result"]), Message.AdsManager_Ads_WatchFinished);
         LobbyHandler.Instance.OnFreeGoldButtonClicked();
         Harness.Until(() => MemoryStorage.Gold == gold + ConstValues.AdvertisementGold);
+        Assert.Equal(new[] { EAdsResult.Finished }, results);
 
         AdsManager.Instance.AdsCallbackhandler(EAdsResult.Skipped);
         Harness.Wait(0.5);

@@ -44,7 +44,7 @@ public class StartTests
 
         Starter first = Harness.Find<Starter>();
         EngineLoop.Call("/Starter", "LoadStartScene", null);
-        EngineLoop.Seconds(0.5f);
+        EngineLoop.Seconds(1.5f);
         Assert.NotSame(first, Harness.Find<Starter>());
         Assert.True(EngineLoop.Find("/Starter/DisconnectedWindow").activeSelf);
         Assert.Equal(2, Harness.Count("OnError"));
