@@ -101,8 +101,8 @@ public static class Physics {
     }
 
     public static Unit Linecast(Vector start, Vector end, int layerMask, Vector collision) {
-        int num2 = end._x - start._x;
-        int num4 = end._y - start._y;
+        int dx = end._x - start._x;
+        int dy = end._y - start._y;
         Grid.GetCellList(start, end, _lineCells);
 
         // Returns the first unit hit in cell order, not necessarily the closest to start. A unit
@@ -113,7 +113,7 @@ public static class Physics {
                     continue;
                 }
 
-                if (LiangBarsky.CheckIntersect(start, num2, num4, unit._aabb, collision)) {
+                if (LiangBarsky.CheckIntersect(start, dx, dy, unit._aabb, collision)) {
                     return unit;
                 }
             }
