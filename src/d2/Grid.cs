@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 
-using System.Collections.Generic;
-
 namespace d2
 {
 	public class Cell
