@@ -17,7 +17,7 @@ namespace game
         /// 0.
         /// </summary>
         public int[] _visible = new int[SIDE_LEN];
-        public System.Collections.Generic.List<BaseUnit>[] _units = new System.Collections.Generic.List<BaseUnit>[SIDE_LEN] { new System.Collections.Generic.List<BaseUnit>(), new System.Collections.Generic.List<BaseUnit>(), new System.Collections.Generic.List<BaseUnit>() };
+        public List<BaseUnit>[] _units = new List<BaseUnit>[SIDE_LEN] { new List<BaseUnit>(), new List<BaseUnit>(), new List<BaseUnit>() };
         public int _x;
         public int _y;
 
@@ -303,10 +303,10 @@ namespace game
         {
             switch (_sideFlag)
             {
-                case 0: FogCell.GetVisible = (FogCell.GetVisibleDlg)FogCell.GetVisibleNone; break;
-                case 1: FogCell.GetVisible = (FogCell.GetVisibleDlg)FogCell.GetVisibleUp; break;
-                case 2: FogCell.GetVisible = (FogCell.GetVisibleDlg)FogCell.GetVisibleDown; break;
-                case 3: FogCell.GetVisible = (FogCell.GetVisibleDlg)FogCell.GetVisibleAll; break;
+                case 0: FogCell.GetVisible = FogCell.GetVisibleNone; break;
+                case 1: FogCell.GetVisible = FogCell.GetVisibleUp; break;
+                case 2: FogCell.GetVisible = FogCell.GetVisibleDown; break;
+                case 3: FogCell.GetVisible = FogCell.GetVisibleAll; break;
             }
         }
 
@@ -367,8 +367,8 @@ namespace game
         public static void GetCellIdx(d2.Vector vec, out int x, out int y)
         {
             // Positions outside the grid clamp to edge cells; e.g. x = -1300 gives index 0.
-            x = d2.Math.Clamp((vec._x - MIN_X) / 100, 0, _maxCellX);
-            y = d2.Math.Clamp((vec._y - MIN_Y) / 100, 0, _maxCellY);
+            x = d2.Math.Clamp((vec._x - MIN_X) / FogCell._width, 0, _maxCellX);
+            y = d2.Math.Clamp((vec._y - MIN_Y) / FogCell._width, 0, _maxCellY);
         }
     }
 }
