@@ -68,11 +68,11 @@ namespace game
 
             // The fixed map buildings take ids 0 to 4, so spawned units always get ids of 5 and up
             // within a match.
-            BuildingUnit.Create(_unitId++, new d2.Vector(0, 0), 300, _factory.OnCreate("Building02")); ;
-            BuildingUnit.Create(_unitId++, new d2.Vector(500, 400), 200,  _factory.OnCreate("Building01")); ;
-            BuildingUnit.Create(_unitId++, new d2.Vector(600, -300), 200, _factory.OnCreate("Building01")); ;
-            BuildingUnit.Create(_unitId++, new d2.Vector(-600, 300), 200, _factory.OnCreate("Building01")); ;
-            BuildingUnit.Create(_unitId++, new d2.Vector(-500, -400), 200, _factory.OnCreate("Building01")); ;
+            BuildingUnit.Create(_unitId++, new d2.Vector(0, 0), 300, _factory.OnCreate("Building02"));
+            BuildingUnit.Create(_unitId++, new d2.Vector(500, 400), 200,  _factory.OnCreate("Building01"));
+            BuildingUnit.Create(_unitId++, new d2.Vector(600, -300), 200, _factory.OnCreate("Building01"));
+            BuildingUnit.Create(_unitId++, new d2.Vector(-600, 300), 200, _factory.OnCreate("Building01"));
+            BuildingUnit.Create(_unitId++, new d2.Vector(-500, -400), 200, _factory.OnCreate("Building01"));
         }
 
         public static void Update()
