@@ -47,7 +47,7 @@ namespace game
             {
                 // The centre cell is skipped, presumably because initialisation already registered
                 // the unit there; adding it again would list it twice.
-                if ((object)cell == (object)currentCell)
+                if (cell == currentCell)
                 {
                     continue;
                 }

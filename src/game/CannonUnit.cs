@@ -44,7 +44,7 @@ namespace game
             if (_target != null)
             {
                 // Drop the target once it is gone from physics or no longer visible to our side.
-                if (d2.Physics.Exist(_targetId) && (_target as BaseUnit).GetVisibleBySide(_side))
+                if (d2.Physics.Exist(_targetId) && _target.GetVisibleBySide(_side))
                 {
                     if (RotateToTarget())
                     {
@@ -83,7 +83,7 @@ namespace game
 
             // The target must lie on the current firing line within max range and still be
             // visible.
-            if (!LineRectIntersect(_pos, _rotation, _props._maxRange, _target) || !(_target as BaseUnit).GetVisibleBySide(_side))
+            if (!LineRectIntersect(_pos, _rotation, _props._maxRange, _target) || !_target.GetVisibleBySide(_side))
             {
                 _target = null;
                 return;

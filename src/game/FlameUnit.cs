@@ -65,7 +65,7 @@ namespace game
             _flameChecker.SetAngle(_rotation);
             foreach (d2.Unit unit in _hitUnits)
             {
-                if (_id != (unit as BaseUnit)._id && _flameChecker.CheckAngle(_pos, unit._pos))
+                if (_id != unit._id && _flameChecker.CheckAngle(_pos, unit._pos))
                 {
                     (unit as BaseUnit).Hit(_damage);
                 }

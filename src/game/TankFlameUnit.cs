@@ -72,7 +72,7 @@ namespace game
             foreach (var unit in _hitUnits)
             {
                 // Skips itself by id.
-                if (_id == ((BaseUnit)unit)._id)
+                if (_id == unit._id)
                 {
                     continue;
                 }
