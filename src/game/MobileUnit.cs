@@ -179,8 +179,8 @@ namespace game
                 }
                 _lastHitUnit = null;
 
-                bool plusDir;
-                int rotation = GetRotationToTarget(_rotation, _forwardRotation, _props._rotateSpeed, out plusDir);
+                bool isEnded;
+                int rotation = GetRotationToTarget(_rotation, _forwardRotation, _props._rotateSpeed, out isEnded);
                 RotateAll(rotation);
             }
         }
