@@ -92,8 +92,8 @@ namespace game
 
             // Corners outside the playfield (|x| below 900, |y| below 1800, less half the unit
             // width) are rejected so a detour never leads off the map.
-            if (sTarget._x <= -900 + halfWidth || sTarget._x >= 900 - halfWidth ||
-                sTarget._y <= -1800 + halfWidth || sTarget._y >= 1800 - halfWidth)
+            if (sTarget._x <= d2.Grid._minX + halfWidth || sTarget._x >= d2.Grid._maxX - halfWidth ||
+                sTarget._y <= d2.Grid._minY + halfWidth || sTarget._y >= d2.Grid._maxY - halfWidth)
             {
                 return false;
             }
