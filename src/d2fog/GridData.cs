@@ -123,15 +123,15 @@ namespace d2fog
                 _cells.Add(cr);
             }
 
-            int count_1 = reader.ReadInt32();
+            int addsCount = reader.ReadInt32();
 
-            for (int i = 0; i < count_1; ++i)
+            for (int i = 0; i < addsCount; ++i)
             {
                 // The inner list is added before its items, so that _adds[i] below refers to it.
                 _adds.Add(new List<CellRef>());
-                int count_2 = reader.ReadInt32();
+                int addCount = reader.ReadInt32();
 
-                for (int j = 0; j < count_2; ++j)
+                for (int j = 0; j < addCount; ++j)
                 {
                     CellRef cr = new CellRef();
                     cr.Unpack(reader);
@@ -139,14 +139,14 @@ namespace d2fog
                 }
             }
 
-            int count_3 = reader.ReadInt32();
+            int remsCount = reader.ReadInt32();
 
-            for (int i = 0; i < count_3; ++i)
+            for (int i = 0; i < remsCount; ++i)
             {
                 _rems.Add(new List<CellRef>());
-                int count_4 = reader.ReadInt32();
+                int remCount = reader.ReadInt32();
 
-                for (int j = 0; j < count_4; ++j)
+                for (int j = 0; j < remCount; ++j)
                 {
                     CellRef cr = new CellRef();
                     cr.Unpack(reader);
@@ -243,9 +243,9 @@ namespace d2fog
             for (int i = 0; i < count; ++i)
             {
                 _cells.Add(new List<CellData>());
-                int count_1 = reader.ReadInt32();
+                int cellCount = reader.ReadInt32();
 
-                for (int j = 0; j < count_1; ++j)
+                for (int j = 0; j < cellCount; ++j)
                 {
                     CellData cell = new CellData();
                     cell.Unpack(reader);

@@ -89,14 +89,14 @@ namespace d2fog
 			byte[] bytes = File.ReadAllBytes(filename);
 
 			// unpacking
-			MemoryStream ms2 = new MemoryStream(bytes);
-			BinaryReader br2 = new BinaryReader(ms2);
+			MemoryStream ms = new MemoryStream(bytes);
+			BinaryReader br = new BinaryReader(ms);
 
-			_gridData.Unpack(br2);
+			_gridData.Unpack(br);
 
 			// 자원 정리
-			br2 = null;
-			ms2 = null;
+			br = null;
+			ms = null;
 		}
 
 		private static readonly int[] _ranges = { 100, 300, 600, 700, 800, 900 };
