@@ -28,8 +28,7 @@ namespace game
         static UNIT_TYPE[] HITTER_TYPES = { UNIT_TYPE.H, UNIT_TYPE.M, UNIT_TYPE.B };
 
         /// <summary>
-        /// Used twice: as the highest level looked up in Get, and as the divisor that turns stored
-        /// hp and damage into displayed numbers.
+        /// The divisor that turns stored hp and damage into displayed numbers.
         /// </summary>
         const int DIV_HP_DMG = 10;
 
@@ -49,8 +48,8 @@ namespace game
         {
             s_list.Clear();
             // Levels above 10 show the level-10 stats.
-            level = System.Math.Min(level, DIV_HP_DMG);
-            nextLevel = System.Math.Min(nextLevel, DIV_HP_DMG);
+            level = System.Math.Min(level, CONSTANT.MAX_LEVEL);
+            nextLevel = System.Math.Min(nextLevel, CONSTANT.MAX_LEVEL);
             Props cur = Stat.Get(uid, level);
             Props next = Stat.Get(uid, nextLevel);
 
@@ -87,7 +86,7 @@ namespace game
                 case ATTACK_TYPE.S: Add("ATTACK TYPE", "SNIPER"); break;
             }
             // Frame counts become seconds at 25 frames each, so 50 frames shows as 2.0 SEC.
-            Add("CREATE COOLTIME", Convert.ToSingle(cur._createCoolFrame) / 25);
+            Add("CREATE COOLTIME", Convert.ToSingle(cur._createCoolFrame) / CONSTANT.FPS);
 
             switch (uid)
             {
@@ -108,9 +107,9 @@ namespace game
                         Add("COST", cur._coin);
                         // Integer division drops the fraction, so 60 place frames show as 2 SEC,
                         // not 2.4.
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("SPEED", cur._speed);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                     }
                     break;
 
@@ -121,7 +120,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("SPEED", cur._speed);
                         // Matches the six soldiers TruckUnit unloads.
                         Add("DEPLOY UNIT COUNT", 6);
@@ -137,9 +136,9 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("SPEED", cur._speed);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                         Add("DEPLOY UNIT COUNT", 4);
                     }
                     break;
@@ -165,9 +164,9 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("SPEED", cur._speed);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                     }
                     break;
 
@@ -182,8 +181,8 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                     }
                     break;
 
@@ -193,7 +192,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("RADIUS", cur._radius);
                     }
                     break;
@@ -208,8 +207,8 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                         Add("RADIUS", cur._radius);
                     }
                     break;
@@ -227,9 +226,9 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("SPEED", cur._speed);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                     }
                     break;
 
@@ -238,7 +237,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         AddLifeByLevel(uid, cur, next);
                         Add("RADIUS", cur._radius);
                     }
@@ -249,7 +248,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         AddLifeByLevel(uid, cur, next);
                         Add("RADIUS", cur._radius);
                     }
@@ -263,8 +262,8 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
-                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
+                        Add("FIRE COOLTIME", Convert.ToSingle(cur._fireCoolFrame) / CONSTANT.FPS);
                     }
                     break;
 
@@ -274,7 +273,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("DEPLOY UNIT COUNT", 6);
                     }
                     break;
@@ -288,7 +287,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         Add("RADIUS", cur._radius);
                     }
                     break;
@@ -300,7 +299,7 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                     }
                     break;
 
@@ -310,11 +309,11 @@ namespace game
                         Add("SIGHT", cur._sight);
                         Add("UNIT COUNT", cur._unitCount);
                         Add("COST", cur._coin);
-                        AddPlaceTime(cur._placeFrame / 25);
+                        AddPlaceTime(cur._placeFrame / CONSTANT.FPS);
                         // The command post reuses the fire cooldown as its deploy interval and the
                         // damage value as its deploy amount. Both go through the int overload, so
                         // only whole seconds are shown.
-                        Add("DEPLOY TIME", cur._fireCoolFrame / 25);
+                        Add("DEPLOY TIME", cur._fireCoolFrame / CONSTANT.FPS);
                         Add("DEPLOY AMOUNT", cur._damage);
                     }
                     break;
@@ -423,7 +422,7 @@ namespace game
         {
             // Uses the same 25-frames-per-second conversion as the other time rows, with one
             // decimal.
-            s_list.Add(new StatDisplay(LGet("LIFE"), string.Format("{0:0.0}", Convert.ToSingle(cur._lifeFrame) / 25) + " " + LGet("SEC"), "0"));
+            s_list.Add(new StatDisplay(LGet("LIFE"), string.Format("{0:0.0}", Convert.ToSingle(cur._lifeFrame) / CONSTANT.FPS) + " " + LGet("SEC"), "0"));
         }
 
         /// <summary>
