@@ -20,9 +20,9 @@ public class ReplayListHandler : MonoBehaviour {
             return;
         }
 
-        List<ReplaySummary> replaySammaryList = ReplayManager.GetReplaySummaryList();
+        List<ReplaySummary> replaySummaryList = ReplayManager.GetReplaySummaryList();
         int i = 0;
-        foreach (ReplaySummary replaySummary in replaySammaryList) {
+        foreach (ReplaySummary replaySummary in replaySummaryList) {
             Debug.Log("["+i+"] Play Replay Battle ID : " + replaySummary.replayNo);
             // The spawn position here is replaced by the localPosition set below.
             GameObject newReplayItemObject = (GameObject)GameObject.Instantiate(_replayItemPrefab.gameObject, new Vector3(0, 0, 1), Quaternion.identity);

@@ -194,12 +194,12 @@ public static class ReplayManager
                 continue;
             }
 
-            int uid = Convert.ToInt32(s[1]);
-            UID caid = (UID) Enum.Parse(typeof (UID), s[2]);
+            int deployFrame = Convert.ToInt32(s[1]);
+            UID uid = (UID) Enum.Parse(typeof (UID), s[2]);
             SIDE side = (SIDE)Enum.Parse(typeof(SIDE), s[3]);
             int level = Convert.ToInt32(s[4]);
             Vector pos = new Vector(Convert.ToInt32(s[5]), Convert.ToInt32(s[6]));
-            GameManager.Instance.EnqueueUnit(uid, caid, side, level, pos);
+            GameManager.Instance.EnqueueUnit(deployFrame, uid, side, level, pos);
         }
 
         return true;
@@ -215,8 +215,8 @@ public static class ReplayManager
         foreach (string fname in fileList)
         {
             int idx = fname.IndexOf(inputString);
-            int idx2 = fname.IndexOf(extension);
-            if (fname.IndexOf("replay_input") != -1 || idx == -1 || idx2 == -1)
+            int extensionIdx = fname.IndexOf(extension);
+            if (fname.IndexOf("replay_input") != -1 || idx == -1 || extensionIdx == -1)
             {
                 continue;
             }
@@ -224,12 +224,12 @@ public static class ReplayManager
             idx += inputString.Length;
             // Only names with exactly 10 characters between "input" and ".log" are counted, which
             // matches the length of a Unix-seconds replay number.
-            if (idx2 - idx != 10)
+            if (extensionIdx - idx != 10)
             {
                 continue;
             }
 
-            int replayNo = Convert.ToInt32(fname.Substring(idx, idx2 - idx));
+            int replayNo = Convert.ToInt32(fname.Substring(idx, extensionIdx - idx));
             ReplaySummary replaySummary = new ReplaySummary();
             replaySummary.replayNo = replayNo;
 
@@ -348,19 +348,19 @@ public static class ReplayManager
         foreach (string fname in fileList)
         {
             int idx = fname.IndexOf(inputString);
-            int idx2 = fname.IndexOf(extension);
-            if (fname.IndexOf("replay_input") != -1 || idx == -1 || idx2 == -1)
+            int extensionIdx = fname.IndexOf(extension);
+            if (fname.IndexOf("replay_input") != -1 || idx == -1 || extensionIdx == -1)
             {
                 continue;
             }
 
             idx += inputString.Length;
-            if (idx2 - idx != 10)
+            if (extensionIdx - idx != 10)
             {
                 continue;
             }
 
-            int replayNo = Convert.ToInt32(fname.Substring(idx, idx2 - idx));
+            int replayNo = Convert.ToInt32(fname.Substring(idx, extensionIdx - idx));
             ret.Add(replayNo);
         }
 
