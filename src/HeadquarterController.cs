@@ -34,8 +34,8 @@ public class HeadquarterController : CommandPostController
         }
 
         // The flag's x offset is mirrored to match the local player's viewing side.
-        var xTest = (MatchInfo._mySide == game.SIDE.DOWN) ? 0.652f : -0.652f;
-        var flag = (GameObject)Instantiate(obj, new Vector3(xTest, 3.00f, transform.position.z), Util.GetFlagRotation());
+        var flagX = (MatchInfo._mySide == game.SIDE.DOWN) ? 0.652f : -0.652f;
+        var flag = (GameObject)Instantiate(obj, new Vector3(flagX, 3.00f, transform.position.z), Util.GetFlagRotation());
         // The flag is parented to the headquarters so it moves and is destroyed with it.
         flag.transform.SetParent(transform);
     }
