@@ -56,7 +56,7 @@ public class CommandPostController : UnitController {
 		_healthCanvasY = healthCanvasY;
 		base.OnInit(unit, pos, rotation, altitude);
 		
-		string player = ( (int)_unit.Side == (int)SIDE.UP ? "Up" : "Down" );
+		string player = ( _unit.Side == SIDE.UP ? "Up" : "Down" );
 		// Needs a root object named PlayerUp or PlayerDown that has a Player component, or this
 		// throws.
 		this._player = GameObject.Find("/Player" + player).GetComponent<Player>();

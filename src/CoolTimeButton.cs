@@ -76,7 +76,7 @@ public class CoolTimeButton : MonoBehaviour {
 	}
 	
 	public void SetPlayer(SIDE side) {
-		string player = ( (int)side == (int)SIDE.UP ? "Up" : "Down" );
+		string player = ( side == SIDE.UP ? "Up" : "Down" );
 		this._player = GameObject.Find("/Player" + player).GetComponent<Player>();
 	}
 	

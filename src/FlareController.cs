@@ -31,7 +31,7 @@ public class FlareController : UnitController
     }
 
     // Any side other than UP gets the blue colour.
-    if ((int)unit.Side == (int)SIDE.UP)
+    if (unit.Side == SIDE.UP)
     {
       _circleRenderer.color = UP_COLOR;
     }
