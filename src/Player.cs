@@ -26,12 +26,12 @@ public class Player: MonoBehaviour {
     /// <summary>
     /// Kept at 30 or less by IncreaseCoin and by the replay clamp.
     /// </summary>
-    private int				_coin=10;		// 처음은 10개에서 시작한다.
+    private int				_coin=VIEW_CONSTANT.START_COIN;		// 처음은 10개에서 시작한다.
     /// <summary>
     /// Slot index is shared with _lastCreateFrame and the UI's deck buttons.
     /// </summary>
-    private game.Props[]	_onDeck = new game.Props[8];
-    private int[]			_lastCreateFrame = new int[8];
+    private game.Props[]	_onDeck = new game.Props[VIEW_CONSTANT.DECK_COUNT];
+    private int[]			_lastCreateFrame = new int[VIEW_CONSTANT.DECK_COUNT];
 
     /// <summary>
     /// Only layer 8 is hit by the placement raycast.
@@ -141,8 +141,8 @@ public class Player: MonoBehaviour {
 	public void IncreaseCoin(int coin) {
 		_coin += coin;
         // 28 + 5 gives 30, not 33.
-        if (_coin > 30)
-			_coin = 30;
+        if (_coin > VIEW_CONSTANT.MAX_COIN)
+			_coin = VIEW_CONSTANT.MAX_COIN;
         MatchInfo._gameUI.UpdateCoinUI(_side, _coin, _onDeck);
     }
 
@@ -185,11 +185,11 @@ public class Player: MonoBehaviour {
         if (props._unitPopulation > 0) {
             // Population counts per-unit cost times unit count: at 25, cost 2 times 3 units gives
             // 31 > 30, so it is refused.
-            if (GameLogic.GetUnitPopulation(_side) + props._unitPopulation*props._unitCount > 30) {
+            if (GameLogic.GetUnitPopulation(_side) + props._unitPopulation*props._unitCount > CONSTANT.MAX_UNIT_POPULATION) {
                 if (_side == MatchInfo._mySide) GameManager.Instance.PostGameTask(new GameTaskTimedMessage(Localization.Get("UNIT_LIMIT_EXCEEDED"), 1));
                 return false;
             }
-        } else if (props._buildingPopulation > 0 && GameLogic.GetBuildingPopulation(_side) + props._buildingPopulation > 10) {
+        } else if (props._buildingPopulation > 0 && GameLogic.GetBuildingPopulation(_side) + props._buildingPopulation > CONSTANT.MAX_BUILDING_POPULATION) {
             if (_side == MatchInfo._mySide) GameManager.Instance.PostGameTask(new GameTaskTimedMessage(Localization.Get("BUILDING_LIMIT_EXCEEDED"), 1));
             return false;
         }
@@ -389,7 +389,7 @@ public class Player: MonoBehaviour {
     // 리플레이를 위하여...
     public void OnCreateUnitReplay(game.UID uid) {
         int index = -1;
-        for (int i=0; i<8; i++) {
+        for (int i=0; i<VIEW_CONSTANT.DECK_COUNT; i++) {
             if (_onDeck[i]._uid == uid) {
                 index = i;
                 break;
@@ -411,7 +411,7 @@ public class Player: MonoBehaviour {
 
         _coin -= _onDeck[index]._coin;
         // Replay may deduct past zero, so it is clamped to 0..30.
-        _coin = d2.Math.Clamp(_coin, 0, 30);
+        _coin = d2.Math.Clamp(_coin, 0, VIEW_CONSTANT.MAX_COIN);
         MatchInfo._gameUI.UpdateCoinUI(_side, _coin, _onDeck);
 
         _lastCreateFrame[index] = game.GameLogic.Frame;
