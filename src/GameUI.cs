@@ -232,7 +232,7 @@ public class GameUI : MonoBehaviour, IGameUI
     {
         _endPopup.SetActive(true);
 
-        string victory, defeat, left;
+        string victory, opponentScore, myScore;
 
         // The higher score wins. Labels are chosen from the local player's side, and equal scores
         // give DRAW.
@@ -240,14 +240,14 @@ public class GameUI : MonoBehaviour, IGameUI
         {
             if (MatchInfo._mySide == game.SIDE.UP)
             {
-                left = "WIN";
-                defeat = "LOSE";
+                myScore = "WIN";
+                opponentScore = "LOSE";
                 victory = "VICTORY";
             }
             else
             {
-                left = "LOSE";
-                defeat = "WIN";
+                myScore = "LOSE";
+                opponentScore = "WIN";
                 victory = "DEFEAT";
             }
         }
@@ -255,21 +255,21 @@ public class GameUI : MonoBehaviour, IGameUI
         {
             if (MatchInfo._mySide == game.SIDE.DOWN)
             {
-                left = "WIN";
-                defeat = "LOSE";
+                myScore = "WIN";
+                opponentScore = "LOSE";
                 victory = "VICTORY";
             }
             else
             {
-                left = "LOSE";
-                defeat = "WIN";
+                myScore = "LOSE";
+                opponentScore = "WIN";
                 victory = "DEFEAT";
             }
         }
         else
         {
-            left = "DRAW";
-            defeat = "DRAW";
+            myScore = "DRAW";
+            opponentScore = "DRAW";
             victory = "DRAW";
         }
         
@@ -283,8 +283,8 @@ public class GameUI : MonoBehaviour, IGameUI
         // minus sign.
         SetText(GameObject.Find("/UICanvas/EndPopup/Trophy"), (elo >=0 ? "+" : String.Empty) + Convert.ToString(elo));
         SetText(GameObject.Find("/UICanvas/EndPopup/Gold"), "+" + Convert.ToString(gold));
-        SetText(GameObject.Find("/UICanvas/EndPopup/Opponent/Score"), defeat);
-        SetText(GameObject.Find("/UICanvas/EndPopup/Me/Score"), left);
+        SetText(GameObject.Find("/UICanvas/EndPopup/Opponent/Score"), opponentScore);
+        SetText(GameObject.Find("/UICanvas/EndPopup/Me/Score"), myScore);
 
         // Crate values 1–3 map to indices 0–2 (NORMAL, RARE, EPIC). Any other value hides the
         // crate image.
