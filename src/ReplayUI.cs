@@ -159,10 +159,10 @@ public class ReplayUI : MonoBehaviour, IGameUI
     {
         SideUI ui = _uis[(int)side];
         // The displayed coin maximum is fixed at 30.
-        ui._coinText.text = coin.ToString() + "/" + Convert.ToString(30);
+        ui._coinText.text = coin.ToString() + "/" + Convert.ToString(VIEW_CONSTANT.MAX_COIN);
 
         // フレーム更新によりcoinは変化
-        for (int i = 0; i < 8; i++)
+        for (int i = 0; i < VIEW_CONSTANT.DECK_COUNT; i++)
         {
             UpdateSpriteByCoin(coin, i, onDeck[i], ui._deckUIs);
         }
@@ -307,7 +307,7 @@ public class ReplayUI : MonoBehaviour, IGameUI
         {
             // The unit limit shown is fixed at 30 and the building limit at 10. The loop relies on
             // SIDE values 0 and 1.
-            _uis[i]._unitPopulationText.text = Convert.ToString(GameLogic.GetUnitPopulation((SIDE)i)) + "/" + Convert.ToString(30);
+            _uis[i]._unitPopulationText.text = Convert.ToString(GameLogic.GetUnitPopulation((SIDE)i)) + "/" + Convert.ToString(CONSTANT.MAX_UNIT_POPULATION);
         }
     }
 
@@ -316,7 +316,7 @@ public class ReplayUI : MonoBehaviour, IGameUI
     {
         for (int i = 0; i < 2; i++)
         {
-            _uis[i]._buildingPopulationText.text = Convert.ToString(GameLogic.GetBuildingPopulation((SIDE)i)) + "/" + Convert.ToString(10);
+            _uis[i]._buildingPopulationText.text = Convert.ToString(GameLogic.GetBuildingPopulation((SIDE)i)) + "/" + Convert.ToString(CONSTANT.MAX_BUILDING_POPULATION);
         }
     }
 

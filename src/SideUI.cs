@@ -9,7 +9,7 @@ internal class SideUI
 	public Text _coinText;
 	public Text _unitPopulationText;
 	public Text _buildingPopulationText;
-	public DeckUI[] _deckUIs = new DeckUI[8];
+	public DeckUI[] _deckUIs = new DeckUI[VIEW_CONSTANT.DECK_COUNT];
 
     public void Init(SIDE userSide, string uiSide)
     {
@@ -19,7 +19,7 @@ internal class SideUI
 		_buildingPopulationText = GameObject.Find("/UICanvasReplay/" + uiSide + "Player/Building/Number").GetComponent<Text>();
         // Assumes the scene has DeckReplay1 to DeckReplay8 under the side's deck. uiSide chooses
         // the Up or Down half of the screen, independently of userSide.
-        for (int i = 0; i < 8; ++i)
+        for (int i = 0; i < VIEW_CONSTANT.DECK_COUNT; ++i)
         {
             string iStr = Convert.ToString(i + 1);
             string head = "/UICanvasReplay/" + uiSide + "Deck/DeckReplay" + iStr;
