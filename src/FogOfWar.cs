@@ -31,8 +31,8 @@ public class FogOfWar : MonoBehaviour
     }
 
     // Same 24 x 56 grid as FogTest; 24 x 56 x 4 = 5,376 vertices, within the 16-bit index limit.
-    _xSize = 24;
-    _ySize = 56;
+    _xSize = game.Fog._cellX;
+    _ySize = game.Fog._cellY;
 		GenerateFogOfWar();
 	}
 	
@@ -114,17 +114,17 @@ public class FogOfWar : MonoBehaviour
     float tileUnit = 0.0625f;
     // Holds the column stride (y cells per x), matching the vertex order; with no margins, cell
     // (1, 0) starts at 224.
-    int xCellCount = _ySize + _yMargin;
+    int yCellCount = _ySize + _yMargin;
 
     int x = 0;
-    int x2 = _xMargin;
+    int meshX = _xMargin;
     while (x < _xSize)
     {
       int y = 0;
-      int y2 = 0;
+      int meshY = 0;
       while (y < _ySize)
       {
-        int cellIndex = (x2 * xCellCount + y2) * 4;
+        int cellIndex = (meshX * yCellCount + meshY) * 4;
 
         // Border cells always use tile 15, the same tile as four visible neighbours.
         int tileIndex = isEdge(x, y) ? 15 : CalculateTileIndex(x, y);
@@ -146,10 +146,10 @@ public class FogOfWar : MonoBehaviour
         }
 
         y++;
-        y2++;
+        meshY++;
       }
       x++;
-      x2++;
+      meshX++;
     }
 
     _mesh.uv = _uvs;
