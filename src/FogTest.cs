@@ -33,7 +33,7 @@ public class FogTest : MonoBehaviour
   /// Separate from FogOfWar's flag 1 so both can clear independently.
   /// </summary>
   private const int FOG_CHANGED_FLAG = 2;
-  private FogTestCell[,] _cells = new FogTestCell[24, 56];
+  private FogTestCell[,] _cells = new FogTestCell[game.Fog._cellX, game.Fog._cellY];
   private GameObject _pfFog;
   int _xBase;
   int _zBase;
@@ -48,9 +48,9 @@ public class FogTest : MonoBehaviour
 
     _pfFog = Resources.Load("Prefabs/Fog") as GameObject;
     _parent = GameObject.Find("/FogTest").transform;
-    for (int x = 0; x < 24; x++)
+    for (int x = 0; x < game.Fog._cellX; x++)
     {
-      for (int y = 0; y < 56; y++)
+      for (int y = 0; y < game.Fog._cellY; y++)
       {
         _cells[x, y] = new FogTestCell(x, y, InstantiateFogUI(x, y));
       }
@@ -67,9 +67,9 @@ public class FogTest : MonoBehaviour
     // Cleared before refreshing all 1,344 cells.
     game.Fog.ResetChanged(FOG_CHANGED_FLAG);
 
-    for (int x = 0; x < 24; x++)
+    for (int x = 0; x < game.Fog._cellX; x++)
     {
-      for (int y = 0; y < 56; y++)
+      for (int y = 0; y < game.Fog._cellY; y++)
       {
         _cells[x, y].Update();
       }
