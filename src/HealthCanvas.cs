@@ -96,7 +96,7 @@ public class HealthCanvas : MonoBehaviour
 		}
 	}
 	
-	public void Init( GameObject obj, Vector3 localPos, game.SIDE side, game.UNIT_TYPE unitType )
+	public void Init( GameObject parent, Vector3 localPos, game.SIDE side, game.UNIT_TYPE unitType )
 	{		
 		_side = side;
 		_unitType = unitType;
@@ -113,7 +113,7 @@ public class HealthCanvas : MonoBehaviour
 		}
 
 		_localPos = localPos;
-		_parentTransform = obj.transform;
+		_parentTransform = parent.transform;
 		_show = true;
 		SetPosition();
 		Util.LookCamera( transform );
