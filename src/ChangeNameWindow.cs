@@ -74,6 +74,6 @@ public class ChangeNameWindow : MonoBehaviour {
         Debug.Log("New Name is " + name);
         MiniCombatProtocol.NameReq req = new MiniCombatProtocol.NameReq();
         req.Name = name;
-        Singleton<PacketlHandler>.Instance.Send(req);
+        Singleton<PacketHandler>.Instance.Send(req);
     }    
 }

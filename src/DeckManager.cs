@@ -419,6 +419,6 @@ public class DeckManager : SceneSingleton<DeckManager>
 		req.Nation = MemoryStorage.Nation;
 		req.DeckUSA = MemoryStorage.GetDeckUSA ();
 		req.DeckDEU = MemoryStorage.GetDeckDEU ();
-		Zallelor.PacketlHandler.Instance.Send (req);
+		Zallelor.PacketHandler.Instance.Send (req);
 	}
 }

@@ -16,7 +16,7 @@ public class DeckRefreshButton : MonoBehaviour
 		{
 			MiniCombatProtocol.UnitRefreshByGoldReq	req = new MiniCombatProtocol.UnitRefreshByGoldReq ();
 
-			Singleton<Zallelor.PacketlHandler>.Instance.Send (req);
+			Singleton<Zallelor.PacketHandler>.Instance.Send (req);
 		}
 	}
 }

@@ -43,11 +43,11 @@ public class GameNetworkHandler : SceneSingleton<GameNetworkHandler>
     {
         // At most one packet is dispatched per rendered frame, so a burst of packets is spread
         // over several frames.
-        IPacket packet = PacketlHandler.Instance.Dequeue();
+        IPacket packet = PacketHandler.Instance.Dequeue();
         if (packet == null) { return; }
 
         Debug.Log(">>>>> GameNetworkHandler.FixedUpdate");
-        dispatcher.OnDispatch(PacketlHandler.Instance.GetSession(), packet);
+        dispatcher.OnDispatch(PacketHandler.Instance.GetSession(), packet);
 
     }
 
@@ -62,7 +62,7 @@ public class GameNetworkHandler : SceneSingleton<GameNetworkHandler>
         {
             // On resume only; if the socket dropped while paused the whole game restarts from the
             // 'Start' scene.
-            if (!PacketlHandler.Instance.Connected)
+            if (!PacketHandler.Instance.Connected)
             {
                 Debug.Log("GameScene Strinting to load 'Start' scene!!!!!!!");
                 UnityEngine.SceneManagement.SceneManager.LoadScene("Start");
@@ -72,6 +72,6 @@ public class GameNetworkHandler : SceneSingleton<GameNetworkHandler>
 
     void OnApplicationQuit()
     {
-        PacketlHandler.Instance.Close();
+        PacketHandler.Instance.Close();
     }
 }

@@ -14,7 +14,7 @@ public class GamePvPAI : GameBase
         req.Player1Score = MatchInfo.Info(game.SIDE.UP)._score;
         req.Player2DbId = MatchInfo.Info(game.SIDE.DOWN)._dbid;
         req.Player2Score = MatchInfo.Info(game.SIDE.DOWN)._score;
-        Zallelor.PacketlHandler.Instance.Send(req);
+        Zallelor.PacketHandler.Instance.Send(req);
     }
     #endregion
 }

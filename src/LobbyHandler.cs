@@ -56,12 +56,12 @@ public class LobbyHandler : SceneSingleton<LobbyHandler>
         }
 
         // One packet a frame, as in the Start and game scenes.
-        IPacket packet = Singleton<PacketlHandler>.Instance.Dequeue();
+        IPacket packet = Singleton<PacketHandler>.Instance.Dequeue();
         if (packet == null)
         {
             return;
         }
-        dispatcher.OnDispatch(Singleton<PacketlHandler>.Instance.GetSession(), packet);
+        dispatcher.OnDispatch(Singleton<PacketHandler>.Instance.GetSession(), packet);
     }
 
     public void ShowToastMessage(string text, float seconds)
@@ -95,7 +95,7 @@ public class LobbyHandler : SceneSingleton<LobbyHandler>
         FlagManager.IsWaitingBattleAck = true;
         MemoryStorage.MatchReqTime = System.DateTime.UtcNow;
 
-        Singleton<PacketlHandler>.Instance.Send(new MatchReq());
+        Singleton<PacketHandler>.Instance.Send(new MatchReq());
     }
 
     /// <summary>
@@ -190,7 +190,7 @@ public class LobbyHandler : SceneSingleton<LobbyHandler>
     {
         if ((EAdsResult)notification.userInfo["result"] == EAdsResult.Finished && (string)notification.userInfo["zoneId"] == FreeGoldZoneId)
         {
-            Singleton<PacketlHandler>.Instance.Send(new GoldByAdvertisementReq());
+            Singleton<PacketHandler>.Instance.Send(new GoldByAdvertisementReq());
         }
     }
 

@@ -36,7 +36,7 @@ public class PurchaseGoldWindow : MonoBehaviour
         var req = new SubscriptionReq();
         req.ProductId = _item.Id;
 
-        Singleton<PacketlHandler>.Instance.Send(req);
+        Singleton<PacketHandler>.Instance.Send(req);
 
         OnCloseButton();
     }

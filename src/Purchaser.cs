@@ -77,7 +77,7 @@ public class Purchaser : Singleton<Purchaser>, IStoreListener
         PurchaseReq req = new PurchaseReq();
         req.ProductId = args.purchasedProduct.definition.storeSpecificId;
         req.TransactionId = args.purchasedProduct.transactionID;
-        Singleton<PacketlHandler>.Instance.Send(req);
+        Singleton<PacketHandler>.Instance.Send(req);
 
         return PurchaseProcessingResult.Complete;
     }

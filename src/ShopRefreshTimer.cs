@@ -30,7 +30,7 @@ public class ShopRefreshTimer : MonoBehaviour
                 FlagManager.IsWaitingUnitRefreshAck = true;
 
                 var req = new UnitRefreshReq();
-                Singleton<PacketlHandler>.Instance.Send(req);
+                Singleton<PacketHandler>.Instance.Send(req);
             }
             else
             {

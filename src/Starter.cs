@@ -115,7 +115,7 @@ public class Starter : MonoBehaviour
     private bool ConnectToServer()
     {
         StatusMessage.text = Localization.Get("CONNECTING_GAMESERVER");
-        if (false == Singleton<PacketlHandler>.Instance.Connect())
+        if (false == Singleton<PacketHandler>.Instance.Connect())
         {
             StatusMessage.text = string.Empty;
 
@@ -158,7 +158,7 @@ public class Starter : MonoBehaviour
 
         MemoryStorage.Userid = req.Guid;
         StatusMessage.text = Localization.Get("REQUEST_PLAYER_DATA");
-        Singleton<PacketlHandler>.Instance.Send(req);
+        Singleton<PacketHandler>.Instance.Send(req);
     }
 
     private void CreateNewPlayer()
@@ -170,7 +170,7 @@ public class Starter : MonoBehaviour
 
         NewPlayerReq req = new NewPlayerReq();
         req.ClientNow = System.DateTime.Now;
-        Singleton<PacketlHandler>.Instance.Send(req);
+        Singleton<PacketHandler>.Instance.Send(req);
     }
 
     void Update()
@@ -180,12 +180,12 @@ public class Starter : MonoBehaviour
             LoadingProgressBar.value = async.progress;
         }
 
-        IPacket packet = Singleton<PacketlHandler>.Instance.Dequeue();
+        IPacket packet = Singleton<PacketHandler>.Instance.Dequeue();
         if (null == packet)
         {
             return;
         }
-        dispatcher.OnDispatch(Singleton<PacketlHandler>.Instance.GetSession(), packet);
+        dispatcher.OnDispatch(Singleton<PacketHandler>.Instance.GetSession(), packet);
     }
 
     void OnNewPlayerAck(Session session, IPacket packet)
@@ -276,7 +276,7 @@ public class Starter : MonoBehaviour
 
     void OnApplicationQuit()
     {
-        Singleton<PacketlHandler>.Instance.Close();
+        Singleton<PacketHandler>.Instance.Close();
 
     }
 }

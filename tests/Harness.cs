@@ -53,7 +53,7 @@ static class Harness
         Environment.SetEnvironmentVariable("GAME_SERVER_HOST", host);
         EngineLoop.Reset();
         Application.logMessageReceivedThreaded += (message, stack, type) => { lock (_log) _log.Add(message); };
-        while (PacketlHandler.Instance.Dequeue() != null) { }
+        while (PacketHandler.Instance.Dequeue() != null) { }
         lock (_log) _log.Clear();
         EngineLoop.SceneBuilder = Scenes.Build;
         EngineLoop.Start("Start");

@@ -19,7 +19,7 @@ static class Play
         Environment.SetEnvironmentVariable("UNITY_DATA_PATH", dir);
         Environment.SetEnvironmentVariable("GAME_SERVER_HOST", "127.0.0.1");
         EngineLoop.Reset();
-        while (PacketlHandler.Instance.Dequeue() != null) { }
+        while (PacketHandler.Instance.Dequeue() != null) { }
         EngineLoop.SceneBuilder = Scenes.Build;
         return dir;
     }

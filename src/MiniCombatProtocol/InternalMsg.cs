@@ -3,7 +3,7 @@ using System.IO;
 namespace MiniCombatProtocol
 {
     /// <summary>
-    /// PacketlHandler.OnDisconnected queues this locally with Command left at zero, so the game
+    /// PacketHandler.OnDisconnected queues this locally with Command left at zero, so the game
     /// loop learns of the disconnect in order with the other packets.
     /// </summary>
     public class InternalMsg : Zallelor.IPacket, Zallelor.ISerializer

@@ -15,12 +15,12 @@ namespace Zallelor
     /// Socket callbacks push packets into the queue, and the game loop drains it through Dequeue,
     /// which returns null when nothing is waiting.
     /// </summary>
-    public class PacketlHandler : Singleton<PacketlHandler>, IProtocolHandler
+    public class PacketHandler : Singleton<PacketHandler>, IProtocolHandler
     {
         private Session client;
         private Queue<IPacket> queue = new Queue<IPacket>();
 
-        public PacketlHandler() : base()
+        public PacketHandler() : base()
         {
         }
 

@@ -243,7 +243,7 @@ namespace Zallelor
                         return;
                     }
 
-                    // This may run on a thread-pool thread, which is why PacketlHandler only
+                    // This may run on a thread-pool thread, which is why PacketHandler only
                     // queues the packet here.
                     handler.OnDispatch(this, packet);
                 }
