@@ -72,33 +72,33 @@ namespace MiniCombatProtocol
         public void Deserialize(BinaryReader reader)
         {
             // A count of zero or below leaves the list empty and reads no elements.
-            int Counter1 = reader.ReadInt32();
-            for (int i = 0; i < Counter1; i++) {
+            int deckUSACount = reader.ReadInt32();
+            for (int i = 0; i < deckUSACount; i++) {
                 int value = reader.ReadInt32();
                 DeckUSA.Add(value);
             }
-            int Counter2 = reader.ReadInt32();
-            for (int j = 0; j < Counter2; j++) {
+            int deckDEUCount = reader.ReadInt32();
+            for (int j = 0; j < deckDEUCount; j++) {
                 int value = reader.ReadInt32();
                 DeckDEU.Add(value);
             }
-            int Counter3 = reader.ReadInt32();
-            for (int j = 0; j < Counter3; j++) {
-                int Key3 = reader.ReadInt32();
+            int inventoryUSACount = reader.ReadInt32();
+            for (int j = 0; j < inventoryUSACount; j++) {
+                int key = reader.ReadInt32();
                 // Each Card reads its own bytes from the same reader, so Card's layout must match
                 // the server's byte for byte, or every later field shifts.
-                Card Value3 = new Card();
-                Value3.Deserialize(reader);
+                Card card = new Card();
+                card.Deserialize(reader);
                 // Dictionary.Add throws on a duplicate key. Session.ProcessReceive catches that
                 // and closes the session.
-                InventoryUSA.Add(Key3, Value3);
+                InventoryUSA.Add(key, card);
             }
-            int Counter4 = reader.ReadInt32();
-            for (int j = 0; j < Counter4; j++) {
-                int Key4 = reader.ReadInt32();
-                Card Value3 = new Card();
-                Value3.Deserialize(reader);
-                InventoryDEU.Add(Key4, Value3);
+            int inventoryDEUCount = reader.ReadInt32();
+            for (int j = 0; j < inventoryDEUCount; j++) {
+                int key = reader.ReadInt32();
+                Card card = new Card();
+                card.Deserialize(reader);
+                InventoryDEU.Add(key, card);
             }
             Duration = TimeSpan.FromTicks(reader.ReadInt64());
         }
@@ -161,29 +161,29 @@ namespace MiniCombatProtocol
 
         public void Deserialize(BinaryReader reader)
         {
-            int Counter1 = reader.ReadInt32();
-            for (int i = 0; i < Counter1; i++) {
+            int deckUSACount = reader.ReadInt32();
+            for (int i = 0; i < deckUSACount; i++) {
                 int value = reader.ReadInt32();
                 DeckUSA.Add(value);
             }
-            int Counter2 = reader.ReadInt32();
-            for (int j = 0; j < Counter2; j++) {
+            int deckDEUCount = reader.ReadInt32();
+            for (int j = 0; j < deckDEUCount; j++) {
                 int value = reader.ReadInt32();
                 DeckDEU.Add(value);
             }
-            int Counter3 = reader.ReadInt32();
-            for (int j = 0; j < Counter3; j++) {
-                int Key3 = reader.ReadInt32();
-                Card Value3 = new Card();
-                Value3.Deserialize(reader);
-                InventoryUSA.Add(Key3, Value3);
+            int inventoryUSACount = reader.ReadInt32();
+            for (int j = 0; j < inventoryUSACount; j++) {
+                int key = reader.ReadInt32();
+                Card card = new Card();
+                card.Deserialize(reader);
+                InventoryUSA.Add(key, card);
             }
-            int Counter4 = reader.ReadInt32();
-            for (int j = 0; j < Counter4; j++) {
-                int Key4 = reader.ReadInt32();
-                Card Value3 = new Card();
-                Value3.Deserialize(reader);
-                InventoryDEU.Add(Key4, Value3);
+            int inventoryDEUCount = reader.ReadInt32();
+            for (int j = 0; j < inventoryDEUCount; j++) {
+                int key = reader.ReadInt32();
+                Card card = new Card();
+                card.Deserialize(reader);
+                InventoryDEU.Add(key, card);
             }
             Duration = TimeSpan.FromTicks(reader.ReadInt64());
             Gold = reader.ReadInt32();
