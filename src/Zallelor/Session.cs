@@ -192,15 +192,15 @@ namespace Zallelor
 
             // Offset is where this receive began writing, so Offset plus BytesTransferred is the
             // total count of bytes buffered from index 0.
-            int BytesAvaiable = receiveArgs.Offset + receiveArgs.BytesTransferred;
+            int bytesAvailable = receiveArgs.Offset + receiveArgs.BytesTransferred;
 
             while (true)
             {
-                // header imcomplete
-                if (BytesAvaiable < Header.Size)
+                // header incomplete
+                if (bytesAvailable < Header.Size)
                 {
                     // The next receive writes after the buffered bytes, into the remaining space.
-                    receiveArgs.SetBuffer(BytesAvaiable, (ReceiveBufferSize - BytesAvaiable));
+                    receiveArgs.SetBuffer(bytesAvailable, (ReceiveBufferSize - bytesAvailable));
                     StartReceiveAsync();
                     return;
                 }
@@ -216,10 +216,10 @@ namespace Zallelor
                     return;
                 }
 
-                // body imcomplete
-                if ((Header.Size + header.payload) > BytesAvaiable)
+                // body incomplete
+                if ((Header.Size + header.payload) > bytesAvailable)
                 {
-                    receiveArgs.SetBuffer(BytesAvaiable, (ReceiveBufferSize - BytesAvaiable));
+                    receiveArgs.SetBuffer(bytesAvailable, (ReceiveBufferSize - bytesAvailable));
                     StartReceiveAsync();
                     return;
                 }
@@ -249,8 +249,8 @@ namespace Zallelor
                 }
 
                 // packet ok: the bytes after it move to the front, where the next frame is read
-                BytesAvaiable -= (int)header.payload + Header.Size;
-                Buffer.BlockCopy(receiveArgs.Buffer, Header.Size + (int)header.payload, receiveArgs.Buffer, 0, BytesAvaiable);
+                bytesAvailable -= (int)header.payload + Header.Size;
+                Buffer.BlockCopy(receiveArgs.Buffer, Header.Size + (int)header.payload, receiveArgs.Buffer, 0, bytesAvailable);
             }
         }
 
