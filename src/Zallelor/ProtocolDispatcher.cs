@@ -16,14 +16,14 @@ namespace Zallelor
         /// </summary>
         public void Register<T>(OnHandlerDelegate handler) where T : IPacket, new()
         {
-            T type = new T();
-            if (!dispatcher.ContainsKey(type.Cmd))
+            T packet = new T();
+            if (!dispatcher.ContainsKey(packet.Cmd))
             {
-                dispatcher.Add(type.Cmd, handler);
+                dispatcher.Add(packet.Cmd, handler);
             }
             else
             {
-                dispatcher[type.Cmd] = handler;
+                dispatcher[packet.Cmd] = handler;
             }
         }
 

@@ -18,10 +18,10 @@ namespace Zallelor
 
         public static void Register<T>() where T : IPacket, new()
         {
-            T type = new T();
+            T packet = new T();
             // Add throws if the Cmd is already registered, so each packet type may register only
             // once.
-            _dic.Add(type.Cmd, Create<T>);
+            _dic.Add(packet.Cmd, Create<T>);
         }
 
         public ProtocolFactory()
