@@ -98,8 +98,8 @@ namespace Zallelor {
       NodeStack_.Clear();
       // Tokenizing works on UTF-8 bytes, and each token is decoded back to a string on its own.
       byte[] buf = Encoding.UTF8.GetBytes(jsonStr);
-      Step0(buf, buf.Length, ref Token_, ref TokenPos_);
-      JNode node = Step1();
+      Tokenize(buf, buf.Length, ref Token_, ref TokenPos_);
+      JNode node = BuildTree();
       return node;
     }
 
@@ -469,7 +469,7 @@ namespace Zallelor {
       return 0;
     }
 
-    private static void Step0(byte[] buf, int len, ref List<string> token, ref Dictionary<string, int> tokenPos) {
+    private static void Tokenize(byte[] buf, int len, ref List<string> token, ref Dictionary<string, int> tokenPos) {
       int lastTokenPos = 0;
       string t;
       int size;
@@ -539,7 +539,7 @@ namespace Zallelor {
     /// Builds the tree from the tokens. The open container sits at the top of NodeStack_, and a
     /// member key is held in key until its value arrives.
     /// </summary>
-    private static JNode Step1() {
+    private static JNode BuildTree() {
       string key = "";
       string prevToken = "";
       JNode firstNode = null;
