@@ -154,7 +154,7 @@ public class NetworkManager
         }
 
         MyMessage m = new MyMessage();
-        m.command = (pvp.COMMAND)Util.ntoh(BitConverter.ToInt32(_recvBuf, index + 4));
+        m.command = (pvp.COMMAND)Util.ntoh(BitConverter.ToInt32(_recvBuf, index + HEADER_SIZE));
         m.payload = new byte[payloadSize];
         Buffer.BlockCopy(_recvBuf, index + TOTAL_HEADER_SIZE, m.payload, 0, payloadSize);
         _msgList.Add(m);
