@@ -41,11 +41,11 @@ namespace MiniCombatServer.CommonData
                 var tableNode = item.GetNode("/table");
                 for (int j = 0; j < tableNode.GetArraySize(); j++)
                 {
-                    var node0 = tableNode.GetArrayItem(j);
-                    int level = node0.GetNode("/level").GetIntValue();
-                    int exp = node0.GetNode("/exp").GetIntValue();
-                    int gold = node0.GetNode("/gold").GetIntValue();
-                    int count = node0.GetNode("/count").GetIntValue();
+                    var levelNode = tableNode.GetArrayItem(j);
+                    int level = levelNode.GetNode("/level").GetIntValue();
+                    int exp = levelNode.GetNode("/exp").GetIntValue();
+                    int gold = levelNode.GetNode("/gold").GetIntValue();
+                    int count = levelNode.GetNode("/count").GetIntValue();
                     var data = new CardUpGradeItem.CardUpGradeData();
                     data.Level = level;
                     data.Exp = exp;
