@@ -298,7 +298,7 @@ static partial class Program
 					else
 					{
 						Waiting.Remove(w);
-						var ack = NewMatch(false, Of(w.Player.Data), Of(d));
+						var ack = NewMatch(false, MatchPlayerOf(w.Player.Data), MatchPlayerOf(d));
 						outbox.Add(w.Conn, ack);
 						outbox.Add(c, ack);
 					}
@@ -350,7 +350,7 @@ static partial class Program
 				{
 					Waiting.Remove(w);
 					Console.WriteLine("AI match for " + w.Player.Data.DbId);
-					outbox.Add(w.Conn, NewMatch(true, Of(w.Player.Data), Ai(w.Player.Data)));
+					outbox.Add(w.Conn, NewMatch(true, MatchPlayerOf(w.Player.Data), AiOpponent(w.Player.Data)));
 				}
 			}
 			outbox.Flush();
@@ -374,7 +374,7 @@ static partial class Program
 	// GameData holds no experience, so every player is at the first PlayerLevelUpTable level.
 	static int Level() { return PlayerLevelUpTable.Get(1).Level; }
 
-	static MatchPlayer Of(GameData d)
+	static MatchPlayer MatchPlayerOf(GameData d)
 	{
 		var mp = new MatchPlayer { DbId = d.DbId, Name = d.Name, Level = Level(), Elo = d.Elo, Nation = d.Nation };
 		var inv = Inventory(d, d.Nation);
@@ -384,7 +384,7 @@ static partial class Program
 	}
 
 	// An AI opponent: a random nation and DeckCount distinct cards of it, elo within MatchRange.
-	static MatchPlayer Ai(GameData me)
+	static MatchPlayer AiOpponent(GameData me)
 	{
 		var nation = Rnd.Next(2) == 0 ? Nation.USA : Nation.DEU;
 		int elo = Math.Max(0, me.Elo + Rnd.Next(-ConstValues.MatchRange, ConstValues.MatchRange + 1));
