@@ -32,7 +32,7 @@ namespace MiniCombatProtocol
 		FirstNameSetting = 0,
 		FirstPurchase,
 		FirstTrainingMatch,
-		FIrstBattleMatch,
+		FirstBattleMatch,
 		FirstReplay,
 	}
 
