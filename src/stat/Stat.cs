@@ -40,17 +40,17 @@ namespace stat
 		{
 			// Encoding.UTF8.GetBytes throws on null, so every string field must be set before
 			// packing.
-			byte[] stringBytes = Encoding.UTF8.GetBytes(uid);
-			writer.Write(stringBytes.Length);
-			writer.Write(stringBytes);
+			byte[] uidBytes = Encoding.UTF8.GetBytes(uid);
+			writer.Write(uidBytes.Length);
+			writer.Write(uidBytes);
 
-			byte[] stringBytes1 = Encoding.UTF8.GetBytes(type);
-			writer.Write(stringBytes1.Length);
-			writer.Write(stringBytes1);
+			byte[] typeBytes = Encoding.UTF8.GetBytes(type);
+			writer.Write(typeBytes.Length);
+			writer.Write(typeBytes);
 
-			byte[] stringBytes2 = Encoding.UTF8.GetBytes(attackType);
-			writer.Write(stringBytes2.Length);
-			writer.Write(stringBytes2);
+			byte[] attackTypeBytes = Encoding.UTF8.GetBytes(attackType);
+			writer.Write(attackTypeBytes.Length);
+			writer.Write(attackTypeBytes);
 			
 			writer.Write(width);
 			writer.Write(hp);
@@ -66,13 +66,13 @@ namespace stat
 			writer.Write(lifeFrame);
 			writer.Write(coin);
 			
-			byte[] stringBytes3 = Encoding.UTF8.GetBytes(spawnRectType);
-			writer.Write(stringBytes3.Length);
-			writer.Write(stringBytes3);
+			byte[] spawnRectTypeBytes = Encoding.UTF8.GetBytes(spawnRectType);
+			writer.Write(spawnRectTypeBytes.Length);
+			writer.Write(spawnRectTypeBytes);
 
-			byte[] stringBytes4 = Encoding.UTF8.GetBytes(spawnCircleType);
-			writer.Write(stringBytes4.Length);
-			writer.Write(stringBytes4);
+			byte[] spawnCircleTypeBytes = Encoding.UTF8.GetBytes(spawnCircleType);
+			writer.Write(spawnCircleTypeBytes.Length);
+			writer.Write(spawnCircleTypeBytes);
 			
 			writer.Write(placeTime);
 			writer.Write(createCoolTime);
@@ -81,9 +81,9 @@ namespace stat
 			writer.Write(unitPopulation);
 			writer.Write(buildingPopulation);
 
-			byte[] stringBytes5 = Encoding.UTF8.GetBytes(deploy);
-			writer.Write(stringBytes5.Length);
-			writer.Write(stringBytes5);
+			byte[] deployBytes = Encoding.UTF8.GetBytes(deploy);
+			writer.Write(deployBytes.Length);
+			writer.Write(deployBytes);
 		}
 
 		public void Unpack(BinaryReader reader)
