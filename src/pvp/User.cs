@@ -105,13 +105,13 @@ namespace pvp
         public void Pack(BinaryWriter writer) 
 		{
             // userid and name must not be null, or encoding throws.
-            byte[] stringBytes = Encoding.UTF8.GetBytes(userid);
-            writer.Write(stringBytes.Length);
-            writer.Write(stringBytes);
+            byte[] useridBytes = Encoding.UTF8.GetBytes(userid);
+            writer.Write(useridBytes.Length);
+            writer.Write(useridBytes);
         
-            byte[] stringBytes2 = Encoding.UTF8.GetBytes(name);
-            writer.Write(stringBytes2.Length);
-            writer.Write(stringBytes2);
+            byte[] nameBytes = Encoding.UTF8.GetBytes(name);
+            writer.Write(nameBytes.Length);
+            writer.Write(nameBytes);
         
             writer.Write(level);
             writer.Write(nation);
@@ -317,7 +317,7 @@ namespace pvp
         /// −1 means no emoticon was sent; it goes on the wire as a single signed byte, last in the
         /// message.
         /// </summary>
-        public sbyte emoticon = (sbyte)-1;
+        public sbyte emoticon = -1;
         public void Pack(BinaryWriter writer) 
 		{
             writer.Write(matchid);
@@ -373,8 +373,8 @@ namespace pvp
         /// <summary>
         /// Both emoticons default to −1, meaning none.
         /// </summary>
-        public sbyte emoticon1 = (sbyte)-1;
-        public sbyte emoticon2 = (sbyte)-1;
+        public sbyte emoticon1 = -1;
+        public sbyte emoticon2 = -1;
         public void Pack(BinaryWriter writer) 
 		{
             writer.Write(result);
@@ -490,15 +490,15 @@ namespace pvp
 		{
             writer.Write(matchid);
 
-            byte[] stringBytes = Encoding.UTF8.GetBytes(upid);
-            writer.Write(stringBytes.Length);
-            writer.Write(stringBytes);
+            byte[] upidBytes = Encoding.UTF8.GetBytes(upid);
+            writer.Write(upidBytes.Length);
+            writer.Write(upidBytes);
 
             writer.Write(upscore);
 
-            byte[] stringBytes2 = Encoding.UTF8.GetBytes(downid);
-            writer.Write(stringBytes2.Length);
-            writer.Write(stringBytes2);
+            byte[] downidBytes = Encoding.UTF8.GetBytes(downid);
+            writer.Write(downidBytes.Length);
+            writer.Write(downidBytes);
 
             writer.Write(downscore);
         }
