@@ -513,9 +513,9 @@ namespace Zallelor {
             token.Add(t);
           }
 
-          byte[] token1 = new byte[1];
-          token1[0] = c;
-          t = Encoding.UTF8.GetString(token1);
+          byte[] delimiter = new byte[1];
+          delimiter[0] = c;
+          t = Encoding.UTF8.GetString(delimiter);
           token.Add(t);
           lastTokenPos = i + 1;
           // Quote tokens toggle string mode.
