@@ -140,7 +140,7 @@ public class Card : MonoBehaviour
 		}
 	}
 
-	public void	SetCaraData(string key, game.Props props)
+	public void	SetCardData(string key, game.Props props)
 	{
 		_propskey	= key;
 		_props		= props;

@@ -61,7 +61,7 @@ public class CardDetailWindow : MonoBehaviour {
     /// The key is kept apart from props because OnUseCard sends the key, while props may later be
     /// replaced on level-up.
     /// </summary>
-    public void SetCaraData(string key, Props props)
+    public void SetCardData(string key, Props props)
     {
         _propskey = key;
         _props = props;

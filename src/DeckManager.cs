@@ -174,7 +174,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 		foreach (var props in _deck) 
 		{
 			_listBattleDeckCard[idx].gameObject.SetActive (true);
-			_listBattleDeckCard[idx].SetCaraData (props.Name, props);
+			_listBattleDeckCard[idx].SetCardData (props.Name, props);
 			idx++;
 		}
 	}
@@ -257,7 +257,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 					{
 						Card cardScript = card.GetComponent<Card> ();
 						cardScript._dectType = Card.EDeckType.EDeckType_Collection;
-						cardScript.SetCaraData (key, props);
+						cardScript.SetCardData (key, props);
 						cardScript._dimmed.SetActive (dimmed);
 						_listCollectionDeckCard.Add (cardScript);
 
@@ -357,7 +357,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 		if (props != null)
 		{
 			// 가져온 카드 정보를 현재 선택된 카드에 바인딩
-			_willChangeCard.SetCaraData (propskey, props);
+			_willChangeCard.SetCardData (propskey, props);
 			_willChangeCard._dectType = Card.EDeckType.EDeckType_Change;
 
 			//

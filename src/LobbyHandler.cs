@@ -135,7 +135,7 @@ public class LobbyHandler : SceneSingleton<LobbyHandler>
     void On_Collection_Card_View_Clicked(Notification notification)
     {
         GameObject popup = OpenPopup(cardDetailWindowPrefab);
-        popup.GetComponent<CardDetailWindow>().SetCaraData((string)notification.userInfo["propskey"], (Props)notification.userInfo["props"]);
+        popup.GetComponent<CardDetailWindow>().SetCardData((string)notification.userInfo["propskey"], (Props)notification.userInfo["props"]);
     }
 
     /// <summary>

@@ -50,7 +50,7 @@ public class PurchaseCardWindow : MonoBehaviour
     /// <summary>
     /// currentBuyCount is not stored; UpdateUI always works from zero.
     /// </summary>
-    public void SetCaraData(string key, Props props, int slotIndex, int currentBuyCount)
+    public void SetCardData(string key, Props props, int slotIndex, int currentBuyCount)
     {
         _propskey = key;
         _props = props;
