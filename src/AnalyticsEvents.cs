@@ -13,10 +13,7 @@ public static class AnalyticsEvents
     static readonly string _MainMenu = "MainMenu";
     static readonly string _PurchaseCard = "PurchaseCard";
     static readonly string _PurchaseGold = "PurchaseGold";
-    /// <summary>
-    /// The field name is misspelled but the event name sent is "PurchaseGem".
-    /// </summary>
-    static readonly string _PruchaseGem = "PurchaseGem";
+    static readonly string _PurchaseGem = "PurchaseGem";
     static readonly string _PlayerLevelUp = "PlayerLevelUp";
     static readonly string _CardUpGrade = "CardUpGrade";
 
@@ -124,7 +121,7 @@ public static class AnalyticsEvents
             { "id", MemoryStorage.DbId },
             { "productId", productId },
         };
-        Analytics.CustomEvent(_PruchaseGem, data);
+        Analytics.CustomEvent(_PurchaseGem, data);
     }
 
     public static void PlayerLevelUp()
