@@ -239,7 +239,7 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
 
 			// The only path that reports Finished; interstitials never raise this event.
 			rewarded = true;
-			manager.AdsCallbackhandler(EAdsResult.Finished);
+			manager.AdsCallbackHandler(EAdsResult.Finished);
 		}
 
 		public void HandleOnAdLeavingApplication(object sender, System.EventArgs args)
@@ -269,7 +269,7 @@ public class AdsAdMob : MonoBehaviour, IAdsPlatform
 			// Close reports Skipped unless the video has already reported Finished.
 			if(!rewarded)
 			{
-				manager.AdsCallbackhandler(EAdsResult.Skipped);
+				manager.AdsCallbackHandler(EAdsResult.Skipped);
 			}
 			rewarded = false;
 		}

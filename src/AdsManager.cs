@@ -245,10 +245,10 @@ public class AdsManager : MonoBehaviour
         loadedAdsDict[platform.Name] = platform;
         if(SceneSingleton<NotificationCenter>.Instance != null )
         {
-            Dictionary<string, object> paramDic1 = new Dictionary<string, object>();
-            paramDic1.Add("state", EAdsReadyState.Ready);
-            paramDic1.Add("zoneId", currentZoneId);
-            SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.AdsManager_Ads_RequestFinished, paramDic1, 0.1f);
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("state", EAdsReadyState.Ready);
+            param.Add("zoneId", currentZoneId);
+            SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.AdsManager_Ads_RequestFinished, param, 0.1f);
         }
     }
     
@@ -263,11 +263,11 @@ public class AdsManager : MonoBehaviour
         }
                 
         {
-            Dictionary<string, object> paramDic1 = new Dictionary<string, object>();
-            paramDic1.Add("state", EAdsReadyState.NotReady);
-            paramDic1.Add("zoneId", currentZoneId);
+            Dictionary<string, object> param = new Dictionary<string, object>();
+            param.Add("state", EAdsReadyState.NotReady);
+            param.Add("zoneId", currentZoneId);
             // Unlike AdsLoadComplete, this does not check for a NotificationCenter before posting.
-            SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.AdsManager_Ads_RequestFinished, paramDic1, 0.1f);
+            SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.AdsManager_Ads_RequestFinished, param, 0.1f);
         }
     }
 
@@ -275,7 +275,7 @@ public class AdsManager : MonoBehaviour
     /// Forwards the watch result to listeners tagged with currentZoneId. Only the logging depends
     /// on the result value.
     /// </summary>
-    public void AdsCallbackhandler(EAdsResult result)
+    public void AdsCallbackHandler(EAdsResult result)
     {
         switch (result)
         {
@@ -290,10 +290,10 @@ public class AdsManager : MonoBehaviour
                 break;
         }
 
-        Dictionary<string, object> paramDic1 = new Dictionary<string, object>();
-        paramDic1.Add("result", result);
-        paramDic1.Add("zoneId", currentZoneId);
-        SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.AdsManager_Ads_WatchFinished, paramDic1, 0.1f);
+        Dictionary<string, object> param = new Dictionary<string, object>();
+        param.Add("result", result);
+        param.Add("zoneId", currentZoneId);
+        SceneSingleton<NotificationCenter>.Instance.PostNotification(Message.AdsManager_Ads_WatchFinished, param, 0.1f);
     }
 
 

@@ -117,7 +117,7 @@ public class ShopTests
         Harness.Until(() => MemoryStorage.Gold == gold + ConstValues.AdvertisementGold);
         Assert.Equal(new[] { EAdsResult.Finished }, results);
 
-        AdsManager.Instance.AdsCallbackhandler(EAdsResult.Skipped);
+        AdsManager.Instance.AdsCallbackHandler(EAdsResult.Skipped);
         Harness.Wait(0.5);
         Assert.Equal(gold + ConstValues.AdvertisementGold, MemoryStorage.Gold);
         Assert.Equal(1, Harness.Count("OnDispatch Cmd: GoldByAdvertisementAck"));
