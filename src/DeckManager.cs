@@ -207,7 +207,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 
 		// Four columns 170 wide; START_X -255 centres them, e.g. column 3 sits at -255+510=255.
 		float	CARD_WIDTH = 170;
-		float	CARD_HIGHT = 254;
+		float	CARD_HEIGHT = 254;
 		float	START_X = -(CARD_WIDTH+(CARD_WIDTH/2)); // 칸 3개 넓이 + 좌우 여백
 		float	START_Y = 70;
 		game.NATION selectNation = (_battle_deck_index == 0 ? game.NATION.USA : game.NATION.DEU);
@@ -251,7 +251,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 					yIdx = cardIdx / 4;
 					xIdx = cardIdx % 4;
 
-					card.transform.localPosition = new Vector3 (START_X + (xIdx * CARD_WIDTH), START_Y + (yIdx * CARD_HIGHT * -1), 0);
+					card.transform.localPosition = new Vector3 (START_X + (xIdx * CARD_WIDTH), START_Y + (yIdx * CARD_HEIGHT * -1), 0);
 
 					if (card != null)
 					{
@@ -394,13 +394,13 @@ public class DeckManager : SceneSingleton<DeckManager>
 
 		// Edits the nation's stored deck array in place; each slot holding the chosen uid is
 		// replaced by the pending card.
-		var	deckIdx = (MemoryStorage.Nation == MiniCombatProtocol.Nation.USA ? MemoryStorage.GetDeckUSA() : MemoryStorage.GetDeckDEU());
+		var	nationDeck = (MemoryStorage.Nation == MiniCombatProtocol.Nation.USA ? MemoryStorage.GetDeckUSA() : MemoryStorage.GetDeckDEU());
 	
 		for (int i = 0; i < MiniCombatServer.CommonData.ConstValues.DeckCount; ++i)
 		{
-			if ((int)uid == deckIdx[i])
+			if ((int)uid == nationDeck[i])
 			{
-				deckIdx[i] = (int)(_willChangeCard.Props._uid);
+				nationDeck[i] = (int)(_willChangeCard.Props._uid);
 			}
 		}
 	
