@@ -64,10 +64,10 @@ public class PurchaseCardWindow : MonoBehaviour
         // card.
         _currentBuyCount = 0;
 
-        var array = StatDisplay.GetNameAndDetail(_props._uid);
+        var displayDetails = StatDisplay.GetNameAndDetail(_props._uid);
 
         var propName = string.Empty;
-        foreach (var stat in array)
+        foreach (var stat in displayDetails)
         {
             if (stat.key == "name")
             {
@@ -128,11 +128,11 @@ public class PurchaseCardWindow : MonoBehaviour
             _spriteFlag.spriteName = string.Empty;
         }
 
-        var cacheGameObject = MemoryStorage.GetInventory();
+        var inventory = MemoryStorage.GetInventory();
         int ownedCount = 0;
         int currentLevel = 1;
         // Owning the card counts as a single copy at level 1, whatever the inventory entry holds.
-        if (cacheGameObject.ContainsKey((int)_props._uid))
+        if (inventory.ContainsKey((int)_props._uid))
         {
             ownedCount = 1;
 
@@ -144,10 +144,10 @@ public class PurchaseCardWindow : MonoBehaviour
         if (data != null)
         {
             _spriteStackCount.text = ownedCount.ToString() + "/" + data.Count.ToString();
-            var gobject = _spriteStackBar.GetComponent<UIProgressBar>();
+            var progressBar = _spriteStackBar.GetComponent<UIProgressBar>();
             // Clamped to 1 so an owned count above the upgrade requirement does not overfill the
             // bar.
-            gobject.value = Mathf.Min(1.0f, (float)ownedCount / (float)data.Count);
+            progressBar.value = Mathf.Min(1.0f, (float)ownedCount / (float)data.Count);
             if (ownedCount >= data.Count)
             {
                 _spriteStackBar.color = UnityEngine.Color.green;
