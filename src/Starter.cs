@@ -251,7 +251,7 @@ public class Starter : MonoBehaviour
     }
 
     // Waits, then loads the Start scene again to reconnect.
-    IEnumerator WaitForSeconds(int seconds)
+    IEnumerator LoadStartSceneAfter(int seconds)
     {
         yield return new WaitForSeconds(seconds);
         SceneManager.LoadScene("Start");
@@ -261,7 +261,7 @@ public class Starter : MonoBehaviour
     {
         DisconnectedWindow.SetActive(false);
         StatusMessage.text = Localization.Get("CONNECTING_GAMESERVER");
-        StartCoroutine(WaitForSeconds(1));
+        StartCoroutine(LoadStartSceneAfter(1));
     }
 
     public void OpenUpdateURL()
