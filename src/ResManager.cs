@@ -19,9 +19,9 @@ public class ResManager : MonoBehaviour
     private Dictionary<string, Sprite> _nations = new Dictionary<string, Sprite>();
     private Dictionary<string, Sprite> _ranks = new Dictionary<string, Sprite>();
     /// <summary>
-    /// Indexed by UID value. A UID of 63 or higher would be out of range.
+    /// Indexed by UID value, below UID.Size.
     /// </summary>
-    private Sprite[] _units = new Sprite[63];
+    private Sprite[] _units = new Sprite[(int)UID.Size];
     private Dictionary<string, Sprite> _reds = new Dictionary<string, Sprite>();
     private Dictionary<string, Sprite> _blues = new Dictionary<string, Sprite>();
 
