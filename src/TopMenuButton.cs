@@ -24,7 +24,7 @@ public class TopMenuButton : MonoBehaviour
         // The NGUI clip offset and the transform move in opposite directions. Both must change
         // together, or the visible region drifts from the content.
         panel.clipOffset = new Vector2(panel.clipOffset.x, -ShopGemOffset);
-        ShopScrollView.transform.localPosition = new Vector3(ShopScrollView.transform.localPosition.x, ShopGemOffset, ShopScrollView.transform.localPosition.z); ;
+        ShopScrollView.transform.localPosition = new Vector3(ShopScrollView.transform.localPosition.x, ShopGemOffset, ShopScrollView.transform.localPosition.z);
     }
 
     public void GoldAddButtonClick() {
