@@ -143,10 +143,10 @@ public class CardDetailWindow : MonoBehaviour {
 
         // Old stat rows are removed and destroyed before new ones are made, so repeated refreshes
         // do not pile up rows.
-        foreach (GameObject temp in _listStatGameObject)
+        foreach (GameObject statRow in _listStatGameObject)
         {
-            _grid.RemoveChild(temp.transform);
-            Destroy(temp);
+            _grid.RemoveChild(statRow.transform);
+            Destroy(statRow);
         }
         _grid.Reposition();
         _listStatGameObject.Clear();
@@ -155,17 +155,17 @@ public class CardDetailWindow : MonoBehaviour {
         List<StatDisplay> listdisplay = StatDisplay.Get(_props._uid, _props._level + 0 , _props._level + 1 );
         foreach (StatDisplay item in listdisplay)
         {
-            GameObject temp = GameObject.Instantiate(_statItemPrefabSample, new Vector3(0, 0, 1), Quaternion.identity) as GameObject;
+            GameObject statRow = GameObject.Instantiate(_statItemPrefabSample, new Vector3(0, 0, 1), Quaternion.identity) as GameObject;
             // Setting the parent after Instantiate, then resetting local position and scale, lines
             // the row up under the grid before Reposition.
-            temp.transform.parent = _grid.gameObject.transform;
-            temp.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
-            temp.transform.localScale = Vector3.one;
+            statRow.transform.parent = _grid.gameObject.transform;
+            statRow.transform.localPosition = new Vector3(0.0f, 0.0f, 0.0f);
+            statRow.transform.localScale = Vector3.one;
 
-            StatItem statitem = temp.GetComponent<StatItem>();
-            statitem.SetStatData(item);
+            StatItem statItem = statRow.GetComponent<StatItem>();
+            statItem.SetStatData(item);
 
-            _listStatGameObject.Add(temp);
+            _listStatGameObject.Add(statRow);
         }
         _grid.Reposition();
 
