@@ -155,7 +155,7 @@ public class CardDetailWindow : MonoBehaviour {
         List<StatDisplay> listdisplay = StatDisplay.Get(_props._uid, _props._level + 0 , _props._level + 1 );
         foreach (StatDisplay item in listdisplay)
         {
-            GameObject statRow = GameObject.Instantiate(_statItemPrefabSample, new Vector3(0, 0, 1), Quaternion.identity) as GameObject;
+            GameObject statRow = GameObject.Instantiate(_statItemPrefabSample, new Vector3(0, 0, 1), Quaternion.identity);
             // Setting the parent after Instantiate, then resetting local position and scale, lines
             // the row up under the grid before Reposition.
             statRow.transform.parent = _grid.gameObject.transform;

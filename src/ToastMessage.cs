@@ -8,7 +8,7 @@ public class ToastMessage: MonoBehaviour {
 
     public void OnRankButton()
     {
-		GameObject newToast = Instantiate(toastWindow) as GameObject;
+		GameObject newToast = Instantiate(toastWindow);
 		// The parent must exist at this exact path, or Find returns null and this throws. Passing
 		// false keeps the prefab's local transform.
 		newToast.transform.SetParent(GameObject.Find("UI Root/UICamera").transform, false);
