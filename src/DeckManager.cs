@@ -114,9 +114,7 @@ public class DeckManager : SceneSingleton<DeckManager>
 
 	void	InitBattleDeck()
 	{
-		int deckIdx = PlayerPrefs.GetInt ("battle_deck_index", 0);
-
-		_battle_deck_index = deckIdx;
+		_battle_deck_index = PlayerPrefs.GetInt ("battle_deck_index", 0);
 
 		if (_battle_deck_index == 0)
 		{
