@@ -37,7 +37,6 @@ public class Deck : IEnumerable {
 		Deck deck = new Deck();
 		
 		List<int> deckContents = MemoryStorage.GetCurrentDeck();
-        Dictionary<int, MiniCombatProtocol.Card> cardContents = MemoryStorage.GetInventory();
 
         // Every stored card is added at level 1.
         foreach (var card in deckContents) {
