@@ -22,7 +22,7 @@ public class ReplayCard : MonoBehaviour
 
 
 
-	public	void	SetCaraData(Deck.Card cardData)
+	public	void	SetCardData(Deck.Card cardData)
 	{
 		_cardData	= cardData;
 

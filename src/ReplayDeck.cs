@@ -34,7 +34,7 @@ public class ReplayDeck : MonoBehaviour {
         
         for (int i = 0; i < side.cards.Count; i++) {
             Deck.Card card = side.cards[i];
-            _cardList[i].SetCaraData(card);
+            _cardList[i].SetCardData(card);
         }
     }
 }
